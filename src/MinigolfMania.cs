@@ -327,7 +327,7 @@ namespace NsMinigolf
 		    switch( sCourseMode )
 		    {
 		        case( CourseMode.FrontNine ):
-		        case( CourseMode.Whole ):
+		        case( CourseMode.Full ):
 		            sHoleIndex = 0;
 		            break;
 		        case( CourseMode.BackNine ):

@@ -2944,7 +2944,7 @@ namespace NsMinigolf
         /// CreatePowerUps return null for unhandled values, and passing that here throws in the
         /// foreach.
         /// </summary>
-        public static GarageGames.Torque.Core.TorqueObject BuildEmitterNode(Microsoft.Xna.Framework.Vector3 position, Microsoft.Xna.Framework.Quaternion rotation, T3DParticleEmitter[] emitters)
+        public static GarageGames.Torque.Core.TorqueObject BuildEmitterNode(Microsoft.Xna.Framework.Vector3 position, Microsoft.Xna.Framework.Quaternion rotation, params T3DParticleEmitter[] emitters)
         {
             GarageGames.Torque.Core.TorqueObject obj = new GarageGames.Torque.Core.TorqueObject();
             // The same AutoName is used for the object name, for the scene group of the position

@@ -31,6 +31,13 @@ namespace NsMinigolf
         LetterCos = 2,
         WordSin = 4,
         WordCos = 8,
-        AlwaysShow = 16
+        AlwaysShow = 16,
+        /// <summary>
+        /// Names the game managers use for styles this popup draws as Steady.
+        /// </summary>
+        Smooth = Steady,
+        LetterLinear = Steady,
+        Timer = Steady,
+        BlackOutBackground = Steady
     }
 }

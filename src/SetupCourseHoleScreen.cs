@@ -637,7 +637,7 @@ namespace NsMinigolf
 			_modeValid[(int)CourseMode.Single] = true; //always allow single player
 			_modeValid[(int)CourseMode.FrontNine] = front9;
 			_modeValid[(int)CourseMode.BackNine] = back9;
-			_modeValid[(int)CourseMode.Play18] = back9;
+			_modeValid[(int)CourseMode.Full] = back9;
 
 			// Check to make sure they have right option chosen
 			for (int i = 0; i < 4; i++)
@@ -724,7 +724,7 @@ namespace NsMinigolf
 				HelpfulHint e = GameData.HelpfulHintList[(int)HintReference.Locked];
 				if (!e.wasUsed)
 				{
-					HelpfulHintDlg.Display(HintReference.Locked);
+					HelpfulHintDlg.Display(HintReference.Locked, null, null);
 				}
 			}
 		}

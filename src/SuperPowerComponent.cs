@@ -259,7 +259,7 @@ namespace NsMinigolf
 
 							// see if it's me - skip it
 							if( golfBall != base.Owner &&
-								 golfBallMode.Mode != GolfBallMode.BirdieMode &&
+								 golfBallMode.Mode != GolfBallMode.MaxPuttsMode &&
 								 golfBallMode.Mode != GolfBallMode.InCupMode)
 							{
 								T3DSceneComponent golfBallScene = golfBall.Components.FindComponent<T3DSceneComponent>();
@@ -1053,7 +1053,7 @@ namespace NsMinigolf
 
 				// see if it's me - skip it
 				if( golfBall != base.Owner && 
-					 golfBallComp.Mode != GolfBallMode.BirdieMode &&
+					 golfBallComp.Mode != GolfBallMode.MaxPuttsMode &&
 					 golfBallComp.Mode != GolfBallMode.InCupMode )
 				{
 					SpherePhysicsComponent physComponent = golfBall.Components.FindComponent<SpherePhysicsComponent>();

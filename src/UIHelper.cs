@@ -115,7 +115,7 @@ namespace NsMinigolf
         /// <summary>
         /// A null color defaults to black and a null alignment to Left.
         /// </summary>
-        public static GUITextStyle CreateTextStyle(string name, int size, Color? color, TextAlignment? align)
+        public static GUITextStyle CreateTextStyle(string name, int size, Color? color, TextAlignment? align = null)
         {
             GUITextStyle style = new GUITextStyle();
             style.FontType = "data\\fonts\\" + name + " " + size;
@@ -127,7 +127,7 @@ namespace NsMinigolf
             return style;
         }
 
-        public static GUIMLTextStyle CreateMLTextStyle(string name, int size, Color? color, TextAlignment? align)
+        public static GUIMLTextStyle CreateMLTextStyle(string name, int size, Color? color, TextAlignment? align = null)
         {
             GUIMLTextStyle style = new GUIMLTextStyle();
             style.FontType = "data\\fonts\\" + name + " " + size;

@@ -4,10 +4,9 @@ using Microsoft.Xna.Framework;
 namespace NsMinigolf
 {
     /// <summary>
-    /// Extension helpers. This name also exists in the XNA framework, so a file using both
-    /// namespaces has to qualify it.
+    /// Extension helpers. Named apart from XNA's MathHelper, which the game's files use unqualified.
     /// </summary>
-    static class MathHelper
+    static class MathExtensions
     {
         public static Vector3 ToVector3(this Vector4 vec)
         {

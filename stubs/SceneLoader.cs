@@ -1,8 +1,8 @@
 // Stand-in for the engine's scene loader (GarageGames.Torque.Core): reads a scene file as plain XML
 // whose elements are named after the types and members they make. Under the root, each element is
 // an object, component, material or other thing to create; a TorqueObject lists its components in
-// <Components> and is registered as soon as it is read; a material is added to the material
-// manager; anything else is only created. Members are public properties and fields, and non-public
+// <Components> and is registered as soon as it is read (one without a Name gets its AutoName, as
+// the database lists only named objects); a material is added to the material manager; anything else is only created. Members are public properties and fields, and non-public
 // properties marked [TorqueXmlDeserializeInclude], by name or [XmlElement] name; [XmlIgnore] ones
 // are skipped. Values: text for numbers, strings and enums, "x y z" for vectors, "r g b a" for
 // colours, child elements for lists, arrays and objects. Example:
@@ -81,7 +81,12 @@ namespace GarageGames.Torque.Core
 						data.Materials.Add(material);
 					}
 					else if (made is TorqueObject)
-						TorqueObjectDatabase.Instance.Register(made as TorqueObject);
+					{
+						TorqueObject obj = made as TorqueObject;
+						if (obj.Name == null)
+							obj.Name = obj.AutoName;
+						TorqueObjectDatabase.Instance.Register(obj);
+					}
 				}
 			}
 			finally

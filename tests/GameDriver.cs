@@ -1,0 +1,142 @@
+using System;
+using System.Threading;
+using GarageGames.Torque.Platform;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using NsMinigolf;
+using Game = NsMinigolf.Game;
+using Xunit;
+
+namespace Minigolf.Tests
+{
+    /// <summary>
+    /// Runs the one game of the test process, started as Game.Main starts it, on a thread of its
+    /// own; runs code on the game's thread between frames and drives the virtual pads.
+    /// </summary>
+    public static class GameDriver
+    {
+        static Thread _thread;
+        static Exception _crash;
+
+        /// <summary>
+        /// Starts the game once and waits for its first frames.
+        /// </summary>
+        public static void Start()
+        {
+            lock (typeof(GameDriver))
+            {
+                if (_thread == null)
+                {
+                    _thread = new Thread(() =>
+                    {
+                        try { Game.Main(); }
+                        catch (Exception e) { _crash = e; }
+                    });
+                    _thread.IsBackground = true;
+                    _thread.Start();
+                }
+            }
+            WaitUntil(() => Game.Instance != null && Game.Instance.Engine != null, 20000, false);
+            WaitUntil(() => Game.Instance.IsFocusMenu() && !(Game.Instance.GetFocusMenu() is TitleScreen), 30000);
+        }
+
+        public static bool IsRunning { get { return _thread != null && _thread.IsAlive; } }
+
+        /// <summary>
+        /// Waits for the game's Main to return.
+        /// </summary>
+        public static bool Ended(int timeoutMs)
+        {
+            return _thread.Join(timeoutMs) && _crash == null;
+        }
+
+        /// <summary>
+        /// Runs the function on the game's thread at the next frame and returns its result.
+        /// </summary>
+        public static T Run<T>(Func<T> function)
+        {
+            if (Thread.CurrentThread == _thread)
+                return function();
+            T result = default(T);
+            Exception error = null;
+            ManualResetEventSlim done = new ManualResetEventSlim();
+            Game.Instance.Engine.RealTimeSchedule.Schedule(0, (s, a) =>
+            {
+                try { result = function(); }
+                catch (Exception e) { error = e; }
+                done.Set();
+            });
+            while (!done.Wait(100))
+                Assert.True(IsRunning, "The game stopped: " + _crash);
+            if (error != null)
+                throw new Exception("On the game thread", error);
+            return result;
+        }
+
+        public static void Run(Action action)
+        {
+            Run(() => { action(); return 0; });
+        }
+
+        public static void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+                Run(() => 0);
+        }
+
+        /// <summary>
+        /// Waits until the condition, checked on the game's thread, holds.
+        /// </summary>
+        public static void WaitUntil(Func<bool> condition, int timeoutMs = 20000, bool onGameThread = true)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(timeoutMs);
+            while (!(onGameThread ? Run(condition) : condition()))
+            {
+                Assert.True(DateTime.Now < end, "Timed out waiting: " + _crash);
+                Thread.Sleep(20);
+            }
+        }
+
+        /// <summary>
+        /// Presses and releases a button of a virtual pad, a few frames each.
+        /// </summary>
+        public static void Press(Buttons button, int pad = 0)
+        {
+            VirtualGamePad.SetButton(pad, button, true);
+            Frames(4);
+            VirtualGamePad.SetButton(pad, button, false);
+            Frames(4);
+        }
+
+        /// <summary>
+        /// Pushes the left stick fully one way and lets it go.
+        /// </summary>
+        public static void Push(float x, float y, int pad = 0)
+        {
+            VirtualGamePad.SetStick(pad, false, new Vector2(x, y));
+            Frames(4);
+            VirtualGamePad.SetStick(pad, false, Vector2.Zero);
+            Frames(4);
+        }
+
+        /// <summary>
+        /// Closes every focused screen and shows a new one, as the game's screens do.
+        /// </summary>
+        public static void Show(Func<Menu> create)
+        {
+            Start();
+            Run(() =>
+            {
+                while (Game.Instance.IsFocusMenu())
+                    Game.Instance.GetFocusMenu().SetVisible(false);
+                Game.Instance.SetMenu(create());
+            });
+            Frames(2);
+        }
+
+        public static Menu FocusMenu()
+        {
+            return Run(() => Game.Instance.IsFocusMenu() ? Game.Instance.GetFocusMenu() : null);
+        }
+    }
+}

@@ -316,7 +316,7 @@ namespace NsMinigolf
 			_pathManager.ResetPathList();
 			SceneLoader.UnloadLastScene();
 
-			_missionCleanup = null;
+			ClearCleanup();
 			_levelCamera = null;
 			_levelSceneGraph = null;
 			// Forces a collection between holes so the unloaded scene's memory is reclaimed before

@@ -159,6 +159,8 @@ namespace NsMinigolf
         {
             _manager = this;
             this.Name = "GameManager";
+            // Registered so that triggers find their target "GameManager" by name.
+            TorqueObjectDatabase.Instance.Register(this);
 
             _lockMouse = true;
             _lastMousePos = new Vector2(Mouse.GetState().X, Mouse.GetState().Y);
@@ -261,6 +263,7 @@ namespace NsMinigolf
             this._swingMenu = null;
 
             ProcessList.Instance.RemoveObject(this);
+            TorqueObjectDatabase.Instance.Unregister(this);
         }
 
         /// <summary>

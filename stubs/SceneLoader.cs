@@ -73,6 +73,7 @@ namespace GarageGames.Torque.Core
 			{
 				foreach (XElement e in root.Elements())
 				{
+					progress.RecurseCurrentCount++;
 					object made = _Make(_FindType(e.Name.LocalName), e, progress);
 					if (made is RenderMaterial)
 					{

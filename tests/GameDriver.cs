@@ -13,31 +13,30 @@ namespace Minigolf.Tests
     /// Runs the one game of the test process, started as Game.Main starts it, on a thread of its
     /// own; runs code on the game's thread between frames and drives the virtual pads.
     /// </summary>
-    public static class GameDriver
+    static class GameDriver
     {
         static Thread _thread;
         static Exception _crash;
 
         /// <summary>
-        /// Starts the game once and waits for its first frames.
+        /// Starts the game once and waits until its title has made way for the first menu.
         /// </summary>
         public static void Start()
         {
             lock (typeof(GameDriver))
             {
-                if (_thread == null)
+                if (_thread != null)
+                    return;
+                _thread = new Thread(() =>
                 {
-                    _thread = new Thread(() =>
-                    {
-                        try { Game.Main(); }
-                        catch (Exception e) { _crash = e; }
-                    });
-                    _thread.IsBackground = true;
-                    _thread.Start();
-                }
+                    try { Game.Main(); }
+                    catch (Exception e) { _crash = e; }
+                });
+                _thread.IsBackground = true;
+                _thread.Start();
+                WaitUntil(() => Game.Instance != null && Game.Instance.Engine != null, 20000, false);
+                WaitUntil(() => Game.Instance.IsFocusMenu() && !(Game.Instance.GetFocusMenu() is TitleScreen), 30000);
             }
-            WaitUntil(() => Game.Instance != null && Game.Instance.Engine != null, 20000, false);
-            WaitUntil(() => Game.Instance.IsFocusMenu() && !(Game.Instance.GetFocusMenu() is TitleScreen), 30000);
         }
 
         public static bool IsRunning { get { return _thread != null && _thread.IsAlive; } }
@@ -132,6 +131,69 @@ namespace Minigolf.Tests
                 Game.Instance.SetMenu(create());
             });
             Frames(2);
+        }
+
+        /// <summary>
+        /// Starts a course of one hole of the Golden Hills course (where the tests' holes are), as
+        /// the main menu's Play does, skips the flyby with A and claims pad 0 for the first ball
+        /// with Start; returns that ball, placed on the start pad.
+        /// </summary>
+        public static BallModeComponent BeginHole(int hole, int players = 1, GameMode mode = GameMode.Normal)
+        {
+            Start();
+            EndCourse();
+            Run(() =>
+            {
+                VirtualGamePad.Attach(2);
+                GameModeInfo.PlayerCount = players;
+                GameModeInfo.GameMode = mode;
+                GameModeInfo.CourseIndex = 1;
+                GameModeInfo.CourseMode = CourseMode.Single;
+                GameModeInfo.HoleIndex = hole;
+            });
+            Show(() => new SetupMainScreen());
+            Run(() => Game.Instance.StartCourse());
+            WaitUntil(() => GameManager.Instance.Mode == GameStatus.FlybyMode);
+            Press(Buttons.A);
+            WaitUntil(() => GameManager.Instance.Mode == GameStatus.PlayerTurn);
+            return Claim();
+        }
+
+        /// <summary>
+        /// The current ball, its pad claimed with Start on pad 0 if it waits for one.
+        /// </summary>
+        public static BallModeComponent Claim()
+        {
+            BallModeComponent ball = Run(() => GameManager.Instance.GetCurrentBall().Components.FindComponent<BallModeComponent>());
+            if (Run(() => ball.Mode == GolfBallMode.NeedControlMode))
+                Press(Buttons.Start);
+            WaitUntil(() => ball.Mode != GolfBallMode.NeedControlMode);
+            return ball;
+        }
+
+        /// <summary>
+        /// Swings with pad 0 from aiming: A starts the backswing, and A pressed again after the
+        /// given frames of the swing meter putts.
+        /// </summary>
+        public static void Putt(int frames)
+        {
+            VirtualGamePad.SetButton(0, Buttons.A, true);
+            Frames(4);
+            VirtualGamePad.SetButton(0, Buttons.A, false);
+            Frames(frames);
+            Press(Buttons.A);
+        }
+
+        public static void EndCourse()
+        {
+            Run(() =>
+            {
+                if (GameManager.Instance != null)
+                {
+                    Game.Instance.EndHole();
+                    Game.Instance.EndCourse();
+                }
+            });
         }
 
         public static Menu FocusMenu()

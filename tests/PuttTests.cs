@@ -1,0 +1,86 @@
+using GarageGames.Torque.Core;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using NsMinigolf;
+using Xunit;
+using Game = NsMinigolf.Game;
+
+namespace Minigolf.Tests
+{
+    /// <summary>
+    /// Putting on the tests' flat hole: the swing, the roll, rest, out of bounds, the pause menu.
+    /// </summary>
+    [Collection("Game")]
+    public class PuttTests
+    {
+        static SpherePhysicsComponent Physics(BallModeComponent ball)
+        {
+            return ball.Owner.Components.FindComponent<SpherePhysicsComponent>();
+        }
+
+        static int Strokes(int player)
+        {
+            return GameDriver.Run(() => MenuTests.Field<int[]>(GameManager.Instance, "_playerScore")[player]);
+        }
+
+        [Fact]
+        public void APuttRollsForwardSlowsAndRestsAndTheNextPlayersTurnBegins()
+        {
+            BallModeComponent ball = GameDriver.BeginHole(0, 2);
+            GameDriver.Press(Buttons.A);
+            GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.AimMode);
+            Vector3 start = GameDriver.Run(() => Physics(ball).Position);
+
+            GameDriver.Putt(20);
+            GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.RollingMode);
+            GameDriver.Frames(10);
+            float speed = GameDriver.Run(() => Physics(ball).Velocity.Length());
+            Assert.True(speed > 1.0f);
+            GameDriver.Frames(20);
+            Assert.True(GameDriver.Run(() => Physics(ball).Velocity.Length()) < speed);
+
+            GameDriver.WaitUntil(() => GameManager.Instance.CurrentBall == 1, 20000);
+            Vector3 end = GameDriver.Run(() => Physics(ball).Position);
+            Assert.True(end.Y - start.Y > 1.0f);
+            Assert.True(System.Math.Abs(end.Z - start.Z) < 0.01f);
+            Assert.Equal(1, Strokes(0));
+            Assert.Equal(GolfBallMode.WaitingMode, GameDriver.Run(() => ball.Mode));
+            GameDriver.EndCourse();
+        }
+
+        [Fact]
+        public void AHardPuttOffTheEdgeComesBackToTheCheckpointAndCostsAStroke()
+        {
+            BallModeComponent ball = GameDriver.BeginHole(0);
+            GameDriver.Press(Buttons.A);
+            GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.AimMode);
+            GameDriver.Run(() => ball.AimX = 0.3f);
+            Vector3 start = GameDriver.Run(() => Physics(ball).Position);
+
+            GameDriver.Putt(78);
+            GameDriver.WaitUntil(() => Physics(ball).Position.Z < -10.0f, 20000);
+            GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.AimMode, 20000);
+
+            Assert.Equal(start, GameDriver.Run(() => Physics(ball).Position));
+            Assert.Equal(2, Strokes(0));
+            GameDriver.EndCourse();
+        }
+
+        [Fact]
+        public void BOpensThePauseMenuAndContinueResumes()
+        {
+            BallModeComponent ball = GameDriver.BeginHole(0);
+            GameDriver.Press(Buttons.A);
+            GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.AimMode);
+
+            GameDriver.Press(Buttons.B);
+            Assert.IsType<InGameMenu>(GameDriver.FocusMenu());
+            Assert.True(GameDriver.Run(() => MenuTests.Field<bool>(GameManager.Instance, "_isPaused")));
+
+            GameDriver.Press(Buttons.B);
+            Assert.Null(GameDriver.FocusMenu());
+            Assert.False(GameDriver.Run(() => MenuTests.Field<bool>(GameManager.Instance, "_isPaused")));
+            GameDriver.EndCourse();
+        }
+    }
+}

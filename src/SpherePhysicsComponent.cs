@@ -432,7 +432,7 @@ namespace NsMinigolf
                 contact.SurfaceVelocity = surfaceVelocity;
                 contact.RotVelocity = path != null ? path.GetRotVelocity() : Vector3.Zero;
                 contact.ContactDistance = distance;
-                contact.Physics = SurfaceManager.Instance.FindSurfaceById(poly.Material) ?? SurfaceManager.Instance.GetDefaultSurface();
+                contact.Physics = _FindSurface(poly);
                 _Respond(contact, null, h);
             }
 
@@ -762,6 +762,19 @@ namespace NsMinigolf
 
             float denom = 1.0f / (va + vb + vc);
             return a + ab * (vb * denom) + ac * (vc * denom);
+        }
+
+        /// <summary>
+        /// The surface of a triangle: the one mapped to the shape material its material index
+        /// names, else the default surface.
+        /// </summary>
+        protected static PhysicalSurfaceDefinition _FindSurface(Poly poly)
+        {
+            TSMaterial[] materials = poly.Mesh.StaticTs.Shape.MaterialList;
+            PhysicalSurfaceDefinition surface = null;
+            if (poly.Material < materials.Length)
+                surface = SurfaceManager.Instance.FindSurfaceByMaterial(materials[poly.Material].Name);
+            return surface ?? SurfaceManager.Instance.GetDefaultSurface();
         }
     }
 }

@@ -391,7 +391,7 @@ namespace GarageGames.Torque.T3D
 
 	/// <summary>
 	/// A shape that balls collide with. The scene gives its triangles in object space as
-	/// CollisionVertices, three a triangle, with an optional CollisionMaterials entry per triangle.
+	/// CollisionVertices, three a triangle; all are of the shape's one material.
 	/// </summary>
 	public class T3DStaticTSRenderComponent : T3DTSRenderComponent
 	{
@@ -400,7 +400,6 @@ namespace GarageGames.Torque.T3D
 		public T3DStaticTSRenderComponent()
 		{
 			CollisionEnabled = true;
-			CollisionMaterials = new List<uint>();
 		}
 
 		public bool CollisionEnabled { get; set; }
@@ -410,8 +409,6 @@ namespace GarageGames.Torque.T3D
 			get { return _collisionVertices; }
 			set { _collisionVertices = value; _OnNewShape(); }
 		}
-
-		public List<uint> CollisionMaterials { get; set; }
 
 		public Box3F WorldBox
 		{
@@ -443,7 +440,7 @@ namespace GarageGames.Torque.T3D
 				points.Add(_collisionVertices[i + 1]);
 				points.Add(_collisionVertices[i + 2]);
 				triangles.Add(new CollisionMeshShape.Triangle { v0 = start, v1 = start + 1, v2 = start + 2 });
-				materials.Add(i / 3 < CollisionMaterials.Count ? CollisionMaterials[i / 3] : 0);
+				materials.Add(0);
 			}
 		}
 	}

@@ -336,11 +336,6 @@ namespace GarageGames.Torque.GUI
 			TorqueObjectDatabase.Instance.Register(content);
 		}
 
-		/// <summary>
-		/// The dialogs shown, bottom layer first.
-		/// </summary>
-		internal IList<GUIControl> Dialogs { get { return _dialogs.ToArray(); } }
-
 		public void PushDialogControl(GUIControl control, int layer)
 		{
 			_dialogs.Remove(control);

@@ -41,11 +41,10 @@ namespace GarageGames.Torque.MathUtil
 		}
 	}
 
-	public struct RectangleF
-	{
-		public Vector2 Point;
-		public Vector2 Extent;
-	}
+	/// <summary>
+	/// A screen rectangle, only handed through GUIControl.OnRender.
+	/// </summary>
+	public struct RectangleF { }
 
 	public static class MatrixUtil
 	{

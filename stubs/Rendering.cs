@@ -50,7 +50,6 @@ namespace GarageGames.Torque.Materials
 	{
 		public float Opacity { get; set; }
 		public bool IsColorBlended { get; set; }
-		public string TextureFilename { get; set; }
 	}
 
 	public class LightingMaterial : RenderMaterial

@@ -60,7 +60,7 @@ namespace NsMinigolf
             {
                 enterCupStatus = EnterCupEnum.Bad;
             }
-            else if (20 * relativeStrokes - par < 0)
+            else if (20 * relativeStrokes + par > 0)
             {
                 enterCupStatus = EnterCupEnum.OK;
             }

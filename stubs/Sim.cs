@@ -121,19 +121,23 @@ namespace GarageGames.Torque.Sim
 		}
 
 		/// <summary>
-		/// Moves the clock to nowMs and fires what is due, earliest first; a callback that blocks
-		/// holds nothing that another thread needs.
+		/// Moves the clock to nowMs and fires what is due, earliest first; what is scheduled while
+		/// this runs waits for the next frame. A callback that blocks holds nothing that another
+		/// thread needs.
 		/// </summary>
 		internal void Advance(double nowMs)
 		{
 			_now = nowMs;
+			int end;
+			lock (_lock)
+				end = _nextId;
 			while (true)
 			{
 				Entry next = null;
 				lock (_lock)
 				{
 					foreach (Entry e in _entries)
-						if (e.Due <= _now && (next == null || e.Due < next.Due))
+						if (e.Id < end && e.Due <= _now && (next == null || e.Due < next.Due))
 							next = e;
 					if (next == null)
 						return;

@@ -584,9 +584,17 @@ namespace NsMinigolf
             if (approach <= 0.0f)
                 return;
 
-            bool impact = approach > sBounceSpeed;
+            // Only the speed the ball crossed the surface with makes an impact and bounces back:
+            // not this sub-step's gravity, already in the velocity, nor what gravity added while
+            // it sank depth into the surface. Else a hopping ball would come back faster than it
+            // left and never settle.
+            float g = other == null ? sGravity * Math.Max(0.0f, Vector3.Dot(n, _UpDirection())) : 0.0f;
+            float incoming = approach - g * h;
+            if (depth > 0.0f && incoming > 0.0f)
+                incoming -= g * depth / incoming;
+            bool impact = incoming > sBounceSpeed;
             float normalMass = 1.0f / (invMass + otherInvMass);
-            float jn = (1.0f + (impact ? surface.Restitution : 0.0f)) * approach * normalMass;
+            float jn = (approach + (impact ? surface.Restitution * incoming : 0.0f)) * normalMass;
             if (impact && surface.Force > 0.0f)
                 jn += surface.Force * normalMass;
             _Push(n * jn, other);

@@ -587,7 +587,7 @@ namespace NsMinigolf
 				0.0f,
                 false, 
                 new Vector3(0.00f, 0.0f, 0.00f),
-				new Vector3(0.60f, 0.0f, 2.20f)
+				new Vector3(-0.60f, 0.0f, 2.20f)
 				),
             new SuperPowerData(
                 "Jump Right", 
@@ -664,7 +664,7 @@ namespace NsMinigolf
 				true,
 				0.0f,
                 true, 
-                new Vector3(1.5f, 0.0f, 0.0f),
+                new Vector3(0.0f, 1.5f, 0.0f),
 				new Vector3(0.0f, 0.0f, 0.0f)
 				),
             new SuperPowerData(

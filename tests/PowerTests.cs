@@ -1,3 +1,4 @@
+using System;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.T3D;
 using Microsoft.Xna.Framework;
@@ -67,6 +68,70 @@ namespace Minigolf.Tests
             Vector3 velocity = GameDriver.Run(() => physics.Velocity);
             Assert.InRange(velocity.X, 0.8f * 0.5f / physics.Mass, 0.5f / physics.Mass);
             Assert.InRange(velocity.Y / velocity.X, -0.1f, 0.1f);
+            GameDriver.EndCourse();
+        }
+
+        [Fact]
+        public void JumpLeftJumpsLeftWhenALeafBallRollsAndTheBallSettles()
+        {
+            BallModeComponent ball = Aiming(22);
+            SpherePhysicsComponent physics = Physics(ball);
+            Assert.Equal(SuperPower.JumpLeft, GameDriver.Run(() => ball.Owner.Components.FindComponent<SuperPowerComponent>().SuperPower));
+
+            ExtrasDriver.Putt(ball, 40);
+            GameDriver.Frames(5);
+            ExtrasDriver.ClickA();
+
+            GameDriver.WaitUntil(() => physics.Position.Z > 3.0f);
+            Assert.True(GameDriver.Run(() => physics.Velocity.X) < -5.0f);
+            GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.AimMode);
+            Assert.True(GameDriver.Run(() => physics.Position.X) < -10.0f);
+            GameDriver.EndCourse();
+        }
+
+        /// <summary>
+        /// Every power of the trial's skins whose name tells a way (Left, Right, Forward, Back, Up,
+        /// and Jump for up) sends a ball rolling forward along +y that way: left is -x.
+        /// </summary>
+        [Fact]
+        public void EveryDirectionNamedPowerGoesTheWayItsNameSays()
+        {
+            BallModeComponent ball = Aiming(9);
+            SpherePhysicsComponent physics = Physics(ball);
+            SuperPowerComponent power = ball.Owner.Components.FindComponent<SuperPowerComponent>();
+            ExtrasDriver.Putt(ball, 10);
+            ExtrasDriver.Throw(ball, new Vector3(-20, -1, 0.2f), Vector3.Zero);
+
+            string wrong = "";
+            for (int skin = 0; skin <= 30; skin++)
+            {
+                SuperPowerData data = GameData.SuperPowerList[(int)GameData.BallSkinList[skin].superPower];
+                int right = data.Name.Contains("Left") ? -1 : data.Name.Contains("Right") ? 1 : 0;
+                int forward = data.Name.Contains("Forward") ? 1 : data.Name.Contains("Back") ? -1 : 0;
+                bool up = data.Name.Contains("Up") || data.Name.Contains("Jump");
+                if (right == 0 && forward == 0 && !up)
+                    continue;
+
+                // The ball, made with a power so that its power ticks, takes the skin's power as a
+                // new roll begins.
+                GameDriver.Run(() => { power.EndRolling(); power.SuperPower = GameData.BallSkinList[skin].superPower; power.BeginRolling(); });
+                ExtrasDriver.Throw(ball, new Vector3(-20, 40, 0.2f), new Vector3(0, 10, 0));
+                GameDriver.Frames(2);
+                Vector3 before = GameDriver.Run(() => physics.Velocity);
+                ExtrasDriver.ClickA();
+                Vector3 kick = GameDriver.Run(() => physics.Velocity) - before;
+                float top = 0;
+                for (int i = 0; i < 15; i++)
+                    top = Math.Max(top, GameDriver.Run(() => physics.Position.Z));
+                Vector3 turn = GameDriver.Run(() => physics.Velocity) - before;
+
+                // Pushes show at once, spins after a quarter second of grip.
+                if (!GameDriver.Run(() => power.UsedThisRoll) || (up && top < 0.7f) ||
+                    (right != 0 && Math.Max(right * kick.X, right * turn.X) < 1) ||
+                    (forward != 0 && Math.Max(forward * kick.Y, forward * turn.Y) < 1))
+                    wrong += data.Name + " " + kick + " " + turn + " " + top + "; ";
+            }
+            Assert.True(wrong == "", wrong);
             GameDriver.EndCourse();
         }
     }

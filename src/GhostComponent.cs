@@ -246,14 +246,13 @@ namespace NsMinigolf
 			if (_ghost == null)
 				return;
 
-			// The stored flag holds the effective state, which is the request AND the owner's
-			// visibility, not the raw request. ProcessTick passes this flag back in, so once it is
-			// false it stays false until Visible is set again.
+			// The stored flag holds the request; the ghost shows when it is requested AND the owner
+			// is visible. ProcessTick passes the request back in, so the ghost follows its owner.
+			_visible = visible;
 			bool compUpdated = (visible && _sceneGroup.Visible);
 			// Returns when the effective state is unchanged, so the ghost's scene and transform
 			// are touched only on a change.
-			if (_visible == compUpdated) return;
-			_visible = compUpdated;
+			if (_ghostScene.Visible == compUpdated) return;
 			_ghostScene.Visible = compUpdated;
 			// make sure we have the correct transform if we're about to show up
 			if (compUpdated) _SetTransform();

@@ -34,11 +34,6 @@ namespace Minigolf.Tests
         static readonly string[] OK = { "Good!", "Alright!", "Swell!", "Cool!" };
         static readonly string[] Bad = { "Fiddlesticks!", "Hoo Boy!", "Rats!" };
 
-        static SpherePhysicsComponent Physics(BallModeComponent ball)
-        {
-            return ball.Owner.Components.FindComponent<SpherePhysicsComponent>();
-        }
-
         static int Score(int player)
         {
             return GameDriver.Run(() => MenuTests.Field<int[]>(GameManager.Instance, "_playerScore")[player]);
@@ -65,21 +60,6 @@ namespace Minigolf.Tests
         }
 
         /// <summary>
-        /// Swings with pad 0 as a player watching the swing meter: A starts the backswing, and A
-        /// again, once the meter shows the given share, swings.
-        /// </summary>
-        static void Swing(BallModeComponent ball, float share)
-        {
-            VirtualGamePad.SetButton(0, Buttons.A, true);
-            GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.BackswingMode);
-            VirtualGamePad.SetButton(0, Buttons.A, false);
-            GameDriver.WaitUntil(() => !ball.NeedRelease && MenuTests.Field<float>(GameManager.Instance.SwingMenu, "_percent") >= share);
-            VirtualGamePad.SetButton(0, Buttons.A, true);
-            GameDriver.WaitUntil(() => ball.Mode != GolfBallMode.BackswingMode);
-            VirtualGamePad.SetButton(0, Buttons.A, false);
-        }
-
-        /// <summary>
         /// The current player putts: claims the pad, places the ball where it is on the first turn,
         /// swings with the given share of the meter, and the ball rolls. With raceClock, the race's
         /// clock is set to that time (ms) right after the swing.
@@ -92,7 +72,7 @@ namespace Minigolf.Tests
             if (GameDriver.Run(() => ball.Mode == GolfBallMode.PositionMode))
                 GameDriver.Press(Buttons.A);
             GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.AimMode);
-            Swing(ball, share);
+            GameDriver.Putt(ball, share);
             if (raceClock >= 0)
                 RaceClock(raceClock);
             GameDriver.WaitUntil(() => ball.Mode is GolfBallMode.RollingMode or GolfBallMode.InCupMode);
@@ -145,19 +125,19 @@ namespace Minigolf.Tests
             GameDriver.WaitUntil(() => first.Mode == GolfBallMode.AimMode);
             // The first ball stops right in front of the second one.
             GameDriver.Run(() => first.AimX = (float)-Math.Atan2(0.5, 1.4));
-            Swing(first, Light);
+            GameDriver.Putt(first, Light);
             GameDriver.WaitUntil(() => GameManager.Instance.CurrentBall == 1);
             BallModeComponent second = GameDriver.Claim();
             GameDriver.Press(Buttons.A);
             GameDriver.WaitUntil(() => second.Mode == GolfBallMode.AimMode);
             GameDriver.Run(() =>
             {
-                Vector3 d = Physics(first).Position - Physics(second).Position;
+                Vector3 d = GameDriver.Physics(first).Position - GameDriver.Physics(second).Position;
                 second.AimX = (float)-Math.Atan2(d.X, d.Y);
             });
 
             // The second player knocks the first player's ball into the cup.
-            Swing(second, 0.3f);
+            GameDriver.Putt(second, 0.3f);
             GameDriver.WaitUntil(() => first.Mode == GolfBallMode.InCupMode);
             Assert.Equal(new[] { "Ooopppss!!" }, Popup());
             Assert.False(GameDriver.Run(() => first.Owner.Components.FindComponent<T3DSceneComponent>().Visible));
@@ -166,7 +146,7 @@ namespace Minigolf.Tests
             GameDriver.WaitUntil(() => second.Mode == GolfBallMode.AimMode, 20000);
             Assert.Equal(1, GameDriver.Run(() => GameManager.Instance.CurrentBall));
 
-            Swing(second, 0.2f);
+            GameDriver.Putt(second, 0.2f);
             GameDriver.WaitUntil(() => second.Mode == GolfBallMode.InCupMode);
             string[] text = Popup();
             Assert.Contains(text[0], Good);
@@ -203,7 +183,7 @@ namespace Minigolf.Tests
             Assert.True(before.score > 0);
             Assert.InRange(after.score - before.score, (int)(after.clock - before.clock) - 1, (int)(after.clock - before.clock) + 1);
 
-            Swing(first, Full);
+            GameDriver.Putt(first, Full);
             GameDriver.WaitUntil(() => first.Mode == GolfBallMode.InCupMode);
             int time = Score(0);
             Assert.Equal(GameModeInfo.FormatScore(time - 30000, true), Popup()[1]);
@@ -278,7 +258,7 @@ namespace Minigolf.Tests
             ball = Putt(Light);
             GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.InCupMode, 20000);
             Assert.Equal(new[] { "Max Strokes!", "+9" }, Popup());
-            Assert.True(GameDriver.Run(() => Physics(ball).Position.Y) < 16.5f);
+            Assert.True(GameDriver.Run(() => GameDriver.Physics(ball).Position.Y) < 16.5f);
             GameDriver.Press(Buttons.A);
             HoleEnded();
             Assert.Equal(12, GameModeInfo.PlayerScore[0][CupHole]);

@@ -35,104 +35,9 @@ namespace Minigolf.Tests
             return obj.Components.FindComponent<T3DSceneComponent>();
         }
 
-        static SpherePhysicsComponent Physics(BallModeComponent ball)
-        {
-            return ball.Owner.Components.FindComponent<SpherePhysicsComponent>();
-        }
-
         static Vector3 Camera()
         {
             return Game.Instance.LevelCamera.PositionOffset;
-        }
-
-        /// <summary>
-        /// Waits for the given number of game updates. (GameDriver.Frames can run several of its
-        /// calls within one update; an update advances the game clock by a fixed 1/60 s.)
-        /// </summary>
-        static void Updates(int count)
-        {
-            float start = GameDriver.Run(() => ProcessList.Instance.CurrentTimeMS);
-            GameDriver.WaitUntil(() => ProcessList.Instance.CurrentTimeMS >= start + count * 16.0f);
-        }
-
-        /// <summary>
-        /// Presses and releases a button of pad 0, a few updates each.
-        /// </summary>
-        static void Press(Buttons button)
-        {
-            VirtualGamePad.SetButton(0, button, true);
-            Updates(3);
-            VirtualGamePad.SetButton(0, button, false);
-            Updates(3);
-        }
-
-        /// <summary>
-        /// Pushes the left stick of pad 0 fully one way and lets it go.
-        /// </summary>
-        static void Push(float x, float y)
-        {
-            VirtualGamePad.SetStick(0, false, new Vector2(x, y));
-            Updates(3);
-            VirtualGamePad.SetStick(0, false, Vector2.Zero);
-            Updates(3);
-        }
-
-        /// <summary>
-        /// Starts a course of one hole as the main menu's Play does and waits for its flyby.
-        /// </summary>
-        static void Load(int course, int hole)
-        {
-            GameDriver.Start();
-            GameDriver.EndCourse();
-            GameDriver.Run(() =>
-            {
-                VirtualGamePad.Attach(2);
-                GameModeInfo.PlayerCount = 1;
-                GameModeInfo.GameMode = GameMode.Normal;
-                GameModeInfo.CourseIndex = course;
-                GameModeInfo.CourseMode = CourseMode.Single;
-                GameModeInfo.HoleIndex = hole;
-            });
-            GameDriver.Show(() => new SetupMainScreen());
-            GameDriver.Run(() => Game.Instance.StartCourse());
-            GameDriver.WaitUntil(() => GameManager.Instance.Mode == GameStatus.FlybyMode);
-        }
-
-        /// <summary>
-        /// Loads the hole, skips the flyby with A and claims pad 0 for the ball with Start; returns
-        /// the ball, placed on the start pad.
-        /// </summary>
-        static BallModeComponent Play(int course, int hole)
-        {
-            Load(course, hole);
-            Press(Buttons.A);
-            GameDriver.WaitUntil(() => GameManager.Instance.Mode == GameStatus.PlayerTurn);
-            BallModeComponent ball = GameDriver.Run(() => GameManager.Instance.GetCurrentBall().Components.FindComponent<BallModeComponent>());
-            Press(Buttons.Start);
-            GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.PositionMode);
-            return ball;
-        }
-
-        /// <summary>
-        /// The ball of a Golden Hills hole, placed where it starts and aiming.
-        /// </summary>
-        static BallModeComponent Aiming(int hole)
-        {
-            BallModeComponent ball = Play(1, hole);
-            Press(Buttons.A);
-            GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.AimMode);
-            return ball;
-        }
-
-        /// <summary>
-        /// Swings with pad 0: A starts the backswing, and A pressed again once the swing meter
-        /// shows the given part of a full swing putts.
-        /// </summary>
-        static void Putt(BallModeComponent ball, float swing)
-        {
-            Press(Buttons.A);
-            GameDriver.WaitUntil(() => MenuTests.Field<float>(ball, "_currentSwingPercent") >= swing);
-            Press(Buttons.A);
         }
 
         /// <summary>
@@ -155,11 +60,11 @@ namespace Minigolf.Tests
         [Fact]
         public void CameraTriggersSwitchToTheFixedViewsAsTheBallRollsPast()
         {
-            BallModeComponent ball = Aiming(CameraHole);
+            BallModeComponent ball = GameDriver.Aiming(CameraHole);
             ViewModeComponent vm = GameDriver.Run(() => ViewModeComponent.Find());
             List<Vector3> fixedViews = vm.FixedPositions;
 
-            Putt(ball, 0.45f);
+            GameDriver.Putt(ball, 0.45f);
             GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.RollingMode);
             // The views the camera shows until the next turn, a fixed one by the camera it stands at.
             List<string> views = new List<string>();
@@ -181,7 +86,7 @@ namespace Minigolf.Tests
             }
 
             Assert.Equal(new[] { "RollingViewMode", "Fixed0", "Fixed1", "RollingViewMode", "PuttViewMode" }, views);
-            Assert.True(GameDriver.Run(() => Physics(ball).Position.Y) > 14.5f);
+            Assert.True(GameDriver.Run(() => GameDriver.Physics(ball).Position.Y) > 14.5f);
             Assert.False(GameDriver.Run(() => Obj("SetView").Components.FindComponent<TriggerComponent>().Primed));
             Assert.False(GameDriver.Run(() => vm.IsPrimed(0)));
             GameDriver.EndCourse();
@@ -190,7 +95,7 @@ namespace Minigolf.Tests
         [Fact]
         public void MovingObstaclesFollowTheirPathsAndAPlatformCarriesTheBall()
         {
-            BallModeComponent ball = Aiming(MoverHole);
+            BallModeComponent ball = GameDriver.Aiming(MoverHole);
             TorqueObject platform = GameDriver.Run(() => Obj("Platform"));
             PathComponent path = platform.Components.FindComponent<PathComponent>();
             T3DSceneComponent spinner = GameDriver.Run(() => Scene(Obj("Spinner")));
@@ -198,7 +103,7 @@ namespace Minigolf.Tests
             // The platform slides from x -1 to 1 in 2 s and back; the spinner turns pi/2 a second.
             Quaternion turn0 = Quaternion.Identity;
             float time0 = GameDriver.Run(() => { turn0 = spinner.Rotation; return ProcessList.Instance.CurrentTimeMS; });
-            Updates(30);
+            GameDriver.Frames(30);
             GameDriver.Run(() =>
             {
                 float progress = path.Progress % 4.0f;
@@ -214,7 +119,7 @@ namespace Minigolf.Tests
             SpherePhysicsComponent physics = GameDriver.Run(() =>
             {
                 PathManager.Instance.SetTime(0.0);
-                SpherePhysicsComponent p = Physics(ball);
+                SpherePhysicsComponent p = GameDriver.Physics(ball);
                 p.Position = Scene(platform).Position + new Vector3(0, 0, p.Radius);
                 return p;
             });
@@ -234,10 +139,10 @@ namespace Minigolf.Tests
         public void HolesPlayTheAmbienceOfTheirStyleAndAnEmitterSoundsByItsDistance()
         {
             // Golden Hills: no looping sound, a random one planned; the brook sounds by distance.
-            Load(1, ExtrasHole);
+            GameDriver.LoadHole(ExtrasHole, 1, GameMode.Normal, 1);
             AudioEmitterComponent brook = GameDriver.Run(() => Obj("Brook").Components.FindComponent<AudioEmitterComponent>());
             Cue cue = brook.AudioCue;
-            Updates(2);
+            GameDriver.Frames(2);
             GameDriver.Run(() =>
             {
                 Assert.Null(MenuTests.Field<Cue>(GameManager.Instance, "_ambLoopSound"));
@@ -252,7 +157,7 @@ namespace Minigolf.Tests
             Assert.Equal(-1, GameDriver.Run(() => MenuTests.Field<int>(GameManager.Instance, "_ambSchId")));
 
             // The tutorial's snowy fields: the cold wind loops, nothing random.
-            Load(0, 0);
+            GameDriver.LoadHole(0, 1, GameMode.Normal, 0);
             Cue wind = GameDriver.Run(() => MenuTests.Field<Cue>(GameManager.Instance, "_ambLoopSound"));
             Assert.Equal("Ambient Cold Wind", wind.Name);
             Assert.Equal(-1, GameDriver.Run(() => MenuTests.Field<int>(GameManager.Instance, "_ambSchId")));
@@ -270,47 +175,47 @@ namespace Minigolf.Tests
                 foreach (HintReference hint in hints)
                     GameData.HelpfulHintList[(int)hint].wasUsed = false;
             });
-            BallModeComponent ball = Play(0, 0);
+            BallModeComponent ball = GameDriver.BeginHole(0, 1, GameMode.Normal, 0);
             T3DSceneComponent scene = GameDriver.Run(() => Scene(ball.Owner));
 
             // Positioning: the stick does not move the ball while the hint is up.
             Assert.IsType<HelpfulHintDlg>(GameDriver.FocusMenu());
             Assert.True(GameData.HelpfulHintList[(int)HintReference.PositionBall].wasUsed);
-            Push(1, 0);
+            GameDriver.Push(1, 0);
             Assert.Equal(0.0f, GameDriver.Run(() => scene.Position.X));
-            Press(Buttons.A);
+            GameDriver.Press(Buttons.A);
             Assert.Null(GameDriver.FocusMenu());
-            Push(1, 0);
+            GameDriver.Push(1, 0);
             Assert.True(GameDriver.Run(() => scene.Position.X) > 0.3f);
 
             // Aiming and putting: the stick does not aim while the hint is up.
-            Press(Buttons.A);
+            GameDriver.Press(Buttons.A);
             Assert.Equal(GolfBallMode.AimMode, GameDriver.Run(() => ball.Mode));
             Assert.IsType<HelpfulHintDlg>(GameDriver.FocusMenu());
             Assert.True(GameData.HelpfulHintList[(int)HintReference.AimingPutting].wasUsed);
             float aim = GameDriver.Run(() => ball.AimX);
-            Push(1, 0);
+            GameDriver.Push(1, 0);
             Assert.Equal(aim, GameDriver.Run(() => ball.AimX));
-            Press(Buttons.A);
-            Push(1, 0);
+            GameDriver.Press(Buttons.A);
+            GameDriver.Push(1, 0);
             Assert.NotEqual(aim, GameDriver.Run(() => ball.AimX));
 
             // After three putts the options hint comes, and the ball waits for it too.
             for (int putt = 1; putt <= 3; putt++)
             {
                 Assert.Null(GameDriver.FocusMenu());
-                Putt(ball, 0.1f);
+                GameDriver.Putt(ball, 0.1f);
                 GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.RollingMode);
                 GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.AimMode);
             }
             GameDriver.WaitUntil(() => GameDriver.FocusMenu() is HelpfulHintDlg);
             Assert.True(GameData.HelpfulHintList[(int)HintReference.InGameOptions].wasUsed);
             aim = GameDriver.Run(() => ball.AimX);
-            Push(1, 0);
+            GameDriver.Push(1, 0);
             Assert.Equal(aim, GameDriver.Run(() => ball.AimX));
-            Press(Buttons.A);
+            GameDriver.Press(Buttons.A);
             Assert.Null(GameDriver.FocusMenu());
-            Push(1, 0);
+            GameDriver.Push(1, 0);
             Assert.NotEqual(aim, GameDriver.Run(() => ball.AimX));
             GameDriver.EndCourse();
         }
@@ -318,51 +223,51 @@ namespace Minigolf.Tests
         [Fact]
         public void ThePauseMenuShowsTheFlybyAndTheOverviewZoomsAndExits()
         {
-            BallModeComponent ball = Aiming(CameraHole);
+            BallModeComponent ball = GameDriver.Aiming(CameraHole);
             ViewModeComponent vm = GameDriver.Run(() => ViewModeComponent.Find());
             Vector3 puttView = GameDriver.Run(() => Camera());
             Func<bool> hud = () => MenuTests.Field<bool>(GameManager.Instance.GameplayScreen, "_visible");
 
             // Flyby (the first tile): the camera leaves the ball until A, then the putt goes on.
-            Press(Buttons.B);
-            Press(Buttons.A);
+            GameDriver.Press(Buttons.B);
+            GameDriver.Press(Buttons.A);
             Assert.Equal(CameraViewMode.FlybyViewMode, GameDriver.Run(() => vm.ViewMode));
             Assert.Equal(GolfBallMode.CameraMode, GameDriver.Run(() => ball.Mode));
             Assert.False(GameDriver.Run(hud));
             Assert.True(GameDriver.Run(() => Camera().Z) > 5.0f);
-            Press(Buttons.A);
+            GameDriver.Press(Buttons.A);
             Assert.Equal(CameraViewMode.PuttViewMode, GameDriver.Run(() => vm.ViewMode));
             Assert.Equal(GolfBallMode.AimMode, GameDriver.Run(() => ball.Mode));
             Assert.True(GameDriver.Run(hud));
             AssertNear(puttView, GameDriver.Run(() => Camera()));
 
             // Overview (right of it): high above the hole until A.
-            Press(Buttons.B);
-            Push(1, 0);
-            Press(Buttons.A);
+            GameDriver.Press(Buttons.B);
+            GameDriver.Push(1, 0);
+            GameDriver.Press(Buttons.A);
             Assert.Equal(CameraViewMode.OverviewMode, GameDriver.Run(() => vm.ViewMode));
             Assert.Equal(GolfBallMode.CameraMode, GameDriver.Run(() => ball.Mode));
             Assert.True(GameDriver.Run(() => Camera().Z) > 15.0f);
-            Press(Buttons.A);
+            GameDriver.Press(Buttons.A);
             Assert.Equal(GolfBallMode.AimMode, GameDriver.Run(() => ball.Mode));
             AssertNear(puttView, GameDriver.Run(() => Camera()));
 
             // Zoom out (below the flyby) and zoom in (right of that) move the putt view's camera.
-            Vector3 ballPosition = GameDriver.Run(() => Physics(ball).Position);
+            Vector3 ballPosition = GameDriver.Run(() => GameDriver.Physics(ball).Position);
             float near = Vector3.Distance(puttView, ballPosition);
-            Press(Buttons.B);
-            Push(0, -1);
-            Press(Buttons.A);
+            GameDriver.Press(Buttons.B);
+            GameDriver.Push(0, -1);
+            GameDriver.Press(Buttons.A);
             Assert.IsType<InGameMenu>(GameDriver.FocusMenu());
             Assert.True(GameDriver.Run(() => Vector3.Distance(Camera(), ballPosition)) > near + 1.0f);
-            Push(1, 0);
-            Press(Buttons.A);
+            GameDriver.Push(1, 0);
+            GameDriver.Press(Buttons.A);
             Assert.Equal(near, GameDriver.Run(() => Vector3.Distance(Camera(), ballPosition)), 3);
 
             // Exit (bottom left) ends the course at the main menu.
-            Push(0, -1);
-            Push(-1, 0);
-            Press(Buttons.A);
+            GameDriver.Push(0, -1);
+            GameDriver.Push(-1, 0);
+            GameDriver.Press(Buttons.A);
             Assert.IsType<SetupMainScreen>(GameDriver.FocusMenu());
             Assert.Null(GameDriver.Run(() => GameManager.Instance));
             Assert.False(GameDriver.Run(() => ball.Owner.IsRegistered));
@@ -371,7 +276,7 @@ namespace Minigolf.Tests
         [Fact]
         public void BallSkinGhostEffectsBillboardsFadesAndMaterialsDoTheirWork()
         {
-            BallModeComponent ball = Aiming(ExtrasHole);
+            BallModeComponent ball = GameDriver.Aiming(ExtrasHole);
             GhostComponent ghost = ball.Owner.Components.FindComponent<GhostComponent>();
             T3DSceneComponent ghostScene = MenuTests.Field<T3DSceneComponent>(ghost, "_ghostScene");
             GameDriver.Run(() =>
@@ -405,16 +310,16 @@ namespace Minigolf.Tests
 
             // A putt leaves a burst at the ball and a trail behind it while it is fast; the ghost
             // follows the ball; the effects leave when they are done.
-            Vector3 start = GameDriver.Run(() => Physics(ball).Position);
-            Putt(ball, 0.45f);
+            Vector3 start = GameDriver.Run(() => GameDriver.Physics(ball).Position);
+            GameDriver.Putt(ball, 0.45f);
             GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.RollingMode);
-            Updates(5);
+            GameDriver.Frames(5);
             List<TorqueObject> nodes = GameDriver.Run(() => EmitterNodes());
             GameDriver.Run(() =>
             {
-                Vector3 position = Physics(ball).Position;
+                Vector3 position = GameDriver.Physics(ball).Position;
                 Assert.Contains(nodes, n => Vector3.Distance(Scene(n).Position, start + new Vector3(0, 0, 0.4f)) < 0.001f);
-                Assert.Contains(nodes, n => Vector3.Distance(Scene(n).Position, position) < Physics(ball).Radius);
+                Assert.Contains(nodes, n => Vector3.Distance(Scene(n).Position, position) < GameDriver.Physics(ball).Radius);
                 AssertNear(position, ghostScene.Position);
             });
             looks();
@@ -432,7 +337,7 @@ namespace Minigolf.Tests
         [Fact]
         public void FixedViewsFollowThePrimingRules()
         {
-            Aiming(CameraHole);
+            GameDriver.Aiming(CameraHole);
             GameDriver.Run(() =>
             {
                 GameManager gm = GameManager.Instance;
@@ -471,7 +376,7 @@ namespace Minigolf.Tests
         [Fact]
         public void PathsPlaceTheirObjectsByTheTimeOnThem()
         {
-            Load(1, MoverHole);
+            GameDriver.LoadHole(MoverHole, 1, GameMode.Normal, 1);
             GameDriver.Run(() =>
             {
                 Func<string, Vector3> at = name => Scene(Obj(name)).Position;
@@ -502,7 +407,7 @@ namespace Minigolf.Tests
 
             // Velocities, as the ball's physics takes them: the platform's along its path, the
             // gate's turning clockwise seen from above at 45 degrees a second.
-            Updates(2);
+            GameDriver.Frames(2);
             GameDriver.Run(() =>
             {
                 PathComponent platform = Obj("Platform").Components.FindComponent<PathComponent>();
@@ -518,18 +423,18 @@ namespace Minigolf.Tests
         [Fact]
         public void ZoomStopsAtTheNearestAndFarthestCameras()
         {
-            BallModeComponent ball = Aiming(CameraHole);
-            Vector3 ballPosition = GameDriver.Run(() => Physics(ball).Position);
-            Press(Buttons.B);
-            Push(0, -1);
+            BallModeComponent ball = GameDriver.Aiming(CameraHole);
+            Vector3 ballPosition = GameDriver.Run(() => GameDriver.Physics(ball).Position);
+            GameDriver.Press(Buttons.B);
+            GameDriver.Push(0, -1);
 
             List<float> distances = new List<float>();
             List<int> zooms = new List<int>();
             for (int i = 0; i < 6; i++)
             {
                 if (i == 3)
-                    Push(1, 0);
-                Press(Buttons.A);
+                    GameDriver.Push(1, 0);
+                GameDriver.Press(Buttons.A);
                 zooms.Add(GameDriver.Run(() => ViewModeComponent.Find().CameraDistanceIndex));
                 distances.Add(GameDriver.Run(() => Vector3.Distance(Camera(), ballPosition)));
             }
@@ -538,9 +443,9 @@ namespace Minigolf.Tests
             Assert.True(distances[0] < distances[1]);
             Assert.Equal(distances[1], distances[2]);
             Assert.True(distances[3] > distances[4] && distances[4] > distances[5]);
-            Press(Buttons.A);
+            GameDriver.Press(Buttons.A);
             Assert.Equal(0, GameDriver.Run(() => ViewModeComponent.Find().CameraDistanceIndex));
-            Press(Buttons.B);
+            GameDriver.Press(Buttons.B);
             Assert.Null(GameDriver.FocusMenu());
             GameDriver.EndCourse();
         }
@@ -548,17 +453,17 @@ namespace Minigolf.Tests
         [Fact]
         public void TheGhostHidesWithItsBallOutOfBoundsAndComesBackWithIt()
         {
-            BallModeComponent ball = Aiming(ExtrasHole);
+            BallModeComponent ball = GameDriver.Aiming(ExtrasHole);
             T3DSceneComponent ghost = MenuTests.Field<T3DSceneComponent>(ball.Owner.Components.FindComponent<GhostComponent>(), "_ghostScene");
             T3DSceneComponent scene = GameDriver.Run(() => Scene(ball.Owner));
             GameDriver.Run(() => ball.AimX = 0.3f);
 
-            Putt(ball, 1.0f);
+            GameDriver.Putt(ball, 1.0f);
             GameDriver.WaitUntil(() => !scene.Visible);
-            Updates(2);
+            GameDriver.Frames(2);
             Assert.False(GameDriver.Run(() => ghost.Visible));
             GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.AimMode);
-            Updates(2);
+            GameDriver.Frames(2);
 
             Assert.True(GameDriver.Run(() => scene.Visible));
             Assert.True(GameDriver.Run(() => ghost.Visible));

@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using GarageGames.Torque.Platform;
+using GarageGames.Torque.T3D;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using NsMinigolf;
@@ -97,25 +98,31 @@ namespace Minigolf.Tests
         }
 
         /// <summary>
-        /// Presses and releases a button of a virtual pad, a few frames each.
+        /// Presses and releases a button of a virtual pad, each held until the game has read it.
+        /// (A pad's state reaches the game when a frame pumps SDL's events, and a slow frame runs
+        /// several updates after one pump.)
         /// </summary>
         public static void Press(Buttons button, int pad = 0)
         {
             VirtualGamePad.SetButton(pad, button, true);
-            Frames(4);
+            WaitUntil(() => GamePad.GetState((PlayerIndex)pad).IsButtonDown(button));
+            Frames(1);
             VirtualGamePad.SetButton(pad, button, false);
-            Frames(4);
+            WaitUntil(() => GamePad.GetState((PlayerIndex)pad).IsButtonUp(button));
+            Frames(1);
         }
 
         /// <summary>
-        /// Pushes the left stick fully one way and lets it go.
+        /// Pushes the left stick fully one way and lets it go, each until the game has read it.
         /// </summary>
         public static void Push(float x, float y, int pad = 0)
         {
             VirtualGamePad.SetStick(pad, false, new Vector2(x, y));
-            Frames(4);
+            WaitUntil(() => GamePad.GetState((PlayerIndex)pad).ThumbSticks.Left == new Vector2(x, y));
+            Frames(1);
             VirtualGamePad.SetStick(pad, false, Vector2.Zero);
-            Frames(4);
+            WaitUntil(() => GamePad.GetState((PlayerIndex)pad).ThumbSticks.Left == Vector2.Zero);
+            Frames(1);
         }
 
         /// <summary>
@@ -134,11 +141,10 @@ namespace Minigolf.Tests
         }
 
         /// <summary>
-        /// Starts a course of one hole of the Golden Hills course (where the tests' holes are), as
-        /// the main menu's Play does, skips the flyby with A and claims pad 0 for the first ball
-        /// with Start; returns that ball, placed on the start pad.
+        /// Starts a course of one hole, as the main menu's Play does (Golden Hills holds most of
+        /// the tests' holes), and waits for its flyby.
         /// </summary>
-        public static BallModeComponent BeginHole(int hole, int players = 1, GameMode mode = GameMode.Normal)
+        public static void LoadHole(int hole, int players = 1, GameMode mode = GameMode.Normal, int course = 1)
         {
             Start();
             EndCourse();
@@ -147,16 +153,36 @@ namespace Minigolf.Tests
                 VirtualGamePad.Attach(2);
                 GameModeInfo.PlayerCount = players;
                 GameModeInfo.GameMode = mode;
-                GameModeInfo.CourseIndex = 1;
+                GameModeInfo.CourseIndex = course;
                 GameModeInfo.CourseMode = CourseMode.Single;
                 GameModeInfo.HoleIndex = hole;
             });
             Show(() => new SetupMainScreen());
             Run(() => Game.Instance.StartCourse());
             WaitUntil(() => GameManager.Instance.Mode == GameStatus.FlybyMode);
+        }
+
+        /// <summary>
+        /// Loads the hole, skips the flyby with A and claims pad 0 for the first ball with Start;
+        /// returns that ball, placed on the start pad.
+        /// </summary>
+        public static BallModeComponent BeginHole(int hole, int players = 1, GameMode mode = GameMode.Normal, int course = 1)
+        {
+            LoadHole(hole, players, mode, course);
             Press(Buttons.A);
             WaitUntil(() => GameManager.Instance.Mode == GameStatus.PlayerTurn);
             return Claim();
+        }
+
+        /// <summary>
+        /// The first ball of the hole, placed where it starts with A and aiming.
+        /// </summary>
+        public static BallModeComponent Aiming(int hole, int players = 1, GameMode mode = GameMode.Normal)
+        {
+            BallModeComponent ball = BeginHole(hole, players, mode);
+            Press(Buttons.A);
+            WaitUntil(() => ball.Mode == GolfBallMode.AimMode);
+            return ball;
         }
 
         /// <summary>
@@ -172,16 +198,39 @@ namespace Minigolf.Tests
         }
 
         /// <summary>
-        /// Swings with pad 0 from aiming: A starts the backswing, and A pressed again after the
-        /// given frames of the swing meter putts.
+        /// Swings with pad 0 as a player watching the swing meter: A starts the backswing, and A
+        /// again, once the meter shows the given share of a full swing, putts.
         /// </summary>
-        public static void Putt(int frames)
+        public static void Putt(BallModeComponent ball, float share)
         {
             VirtualGamePad.SetButton(0, Buttons.A, true);
-            Frames(4);
+            WaitUntil(() => ball.Mode == GolfBallMode.BackswingMode);
             VirtualGamePad.SetButton(0, Buttons.A, false);
-            Frames(frames);
-            Press(Buttons.A);
+            WaitUntil(() => !ball.NeedRelease && MenuTests.Field<float>(GameManager.Instance.SwingMenu, "_percent") >= share);
+            VirtualGamePad.SetButton(0, Buttons.A, true);
+            WaitUntil(() => ball.Mode != GolfBallMode.BackswingMode && ball.Mode != GolfBallMode.SwingMode);
+            VirtualGamePad.SetButton(0, Buttons.A, false);
+        }
+
+        public static SpherePhysicsComponent Physics(BallModeComponent ball)
+        {
+            return ball.Owner.Components.FindComponent<SpherePhysicsComponent>();
+        }
+
+        /// <summary>
+        /// Puts the ball there, rolling with that velocity, as out of bounds puts a ball back.
+        /// </summary>
+        public static SpherePhysicsComponent Throw(BallModeComponent ball, Vector3 position, Vector3 velocity)
+        {
+            return Run(() =>
+            {
+                SpherePhysicsComponent physics = Physics(ball);
+                ball.Owner.Components.FindComponent<T3DSceneComponent>().Position = position;
+                physics.Position = position;
+                physics.Velocity = velocity;
+                physics.Omega = Vector3.Cross(Vector3.UnitZ, velocity) / physics.Radius;
+                return physics;
+            });
         }
 
         public static void EndCourse()

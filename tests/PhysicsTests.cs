@@ -12,35 +12,11 @@ namespace Minigolf.Tests
     [Collection("Game")]
     public class PhysicsTests
     {
-        /// <summary>
-        /// Puts the ball there with that velocity, as out of bounds puts it back.
-        /// </summary>
-        static SpherePhysicsComponent Throw(BallModeComponent ball, Vector3 position, Vector3 velocity)
-        {
-            return GameDriver.Run(() =>
-            {
-                SpherePhysicsComponent physics = ball.Owner.Components.FindComponent<SpherePhysicsComponent>();
-                ball.Owner.Components.FindComponent<T3DSceneComponent>().Position = position;
-                physics.Position = position;
-                physics.Velocity = velocity;
-                physics.Omega = Vector3.Zero;
-                return physics;
-            });
-        }
-
-        static BallModeComponent Aiming(int players)
-        {
-            BallModeComponent ball = GameDriver.BeginHole(1, players);
-            GameDriver.Press(Buttons.A);
-            GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.AimMode);
-            return ball;
-        }
-
         [Fact]
         public void ABallBouncesOffAWallByTheRestitution()
         {
-            BallModeComponent ball = Aiming(1);
-            SpherePhysicsComponent physics = Throw(ball, new Vector3(0, 18, 0.8f), new Vector3(0, 20, 0));
+            BallModeComponent ball = GameDriver.Aiming(1);
+            SpherePhysicsComponent physics = GameDriver.Throw(ball, new Vector3(0, 18, 0.2f), new Vector3(0, 20, 0));
 
             GameDriver.WaitUntil(() => physics.Velocity.Y < 0);
 
@@ -53,8 +29,8 @@ namespace Minigolf.Tests
         [Fact]
         public void ABallOnASlopeRollsDownAndDoesNotRest()
         {
-            BallModeComponent ball = Aiming(1);
-            SpherePhysicsComponent physics = Throw(ball, new Vector3(9, 8, 1.41f + 0.21f), Vector3.Zero);
+            BallModeComponent ball = GameDriver.Aiming(1);
+            SpherePhysicsComponent physics = GameDriver.Throw(ball, new Vector3(9, 8, 1.41f + 0.21f), Vector3.Zero);
 
             GameDriver.Frames(60);
 
@@ -66,15 +42,15 @@ namespace Minigolf.Tests
         [Fact]
         public void ABallHittingAnotherPassesItsMomentumOn()
         {
-            BallModeComponent first = Aiming(2);
-            GameDriver.Putt(12);
+            BallModeComponent first = GameDriver.Aiming(1, 2);
+            GameDriver.Putt(first, 0.1f);
             GameDriver.WaitUntil(() => GameManager.Instance.CurrentBall == 1, 20000);
             BallModeComponent ball = GameDriver.Claim();
             GameDriver.Press(Buttons.A);
             GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.AimMode);
             SpherePhysicsComponent other = first.Owner.Components.FindComponent<SpherePhysicsComponent>();
             Vector3 target = GameDriver.Run(() => other.Position);
-            SpherePhysicsComponent physics = Throw(ball, target - new Vector3(0, 0.6f, 0), new Vector3(0, 10, 0));
+            SpherePhysicsComponent physics = GameDriver.Throw(ball, target - new Vector3(0, 0.6f, 0), new Vector3(0, 10, 0));
 
             GameDriver.WaitUntil(() => other.Velocity.Y > 1.0f);
 

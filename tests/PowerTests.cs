@@ -2,6 +2,7 @@ using System;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.T3D;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using NsMinigolf;
 using Xunit;
 
@@ -15,18 +16,14 @@ namespace Minigolf.Tests
     [Collection("Game")]
     public class PowerTests
     {
-        static SpherePhysicsComponent Physics(BallModeComponent ball)
-        {
-            return ball.Owner.Components.FindComponent<SpherePhysicsComponent>();
-        }
-
         static BallModeComponent Aiming(int skin)
         {
             GameDriver.Start();
             GameDriver.Run(() => GameModeInfo.PlayerBalls[0] = skin);
             BallModeComponent ball = GameDriver.BeginHole(3);
             GameDriver.Run(() => GameModeInfo.PlayerBalls[0] = 0);
-            ExtrasDriver.Aim(ball);
+            GameDriver.Press(Buttons.A);
+            GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.AimMode);
             return ball;
         }
 
@@ -34,15 +31,15 @@ namespace Minigolf.Tests
         public void PowerUpsOnTheLineStopGrowAndJumpTheBall()
         {
             BallModeComponent ball = Aiming(0);
-            SpherePhysicsComponent physics = Physics(ball);
+            SpherePhysicsComponent physics = GameDriver.Physics(ball);
             T3DSceneComponent scene = ball.Owner.Components.FindComponent<T3DSceneComponent>();
 
-            ExtrasDriver.Putt(ball, 60);
+            GameDriver.Putt(ball, 0.65f);
             GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.AimMode);
             // Unstopped, the ball would roll on some 30.
             Assert.True(GameDriver.Run(() => physics.Position.Y) < 8.0f);
 
-            ExtrasDriver.Putt(ball, 40);
+            GameDriver.Putt(ball, 0.4f);
             GameDriver.WaitUntil(() => physics.Radius == 0.8f && scene.Scale == new Vector3(4));
             GameDriver.WaitUntil(() => physics.Position.Z > 3.0f);
             // It lands and comes to rest still grown, the grow lasting 5 seconds.
@@ -60,9 +57,9 @@ namespace Minigolf.Tests
         public void ABoostPadSendsTheBallItsWay()
         {
             BallModeComponent ball = Aiming(0);
-            SpherePhysicsComponent physics = Physics(ball);
+            SpherePhysicsComponent physics = GameDriver.Physics(ball);
 
-            ExtrasDriver.Throw(ball, new Vector3(10, -3, 0.2f), new Vector3(0, 8, 0));
+            GameDriver.Throw(ball, new Vector3(10, -3, 0.2f), new Vector3(0, 8, 0));
             GameDriver.WaitUntil(() => physics.Velocity.X > 1.0f);
 
             Vector3 velocity = GameDriver.Run(() => physics.Velocity);
@@ -75,12 +72,12 @@ namespace Minigolf.Tests
         public void JumpLeftJumpsLeftWhenALeafBallRollsAndTheBallSettles()
         {
             BallModeComponent ball = Aiming(22);
-            SpherePhysicsComponent physics = Physics(ball);
+            SpherePhysicsComponent physics = GameDriver.Physics(ball);
             Assert.Equal(SuperPower.JumpLeft, GameDriver.Run(() => ball.Owner.Components.FindComponent<SuperPowerComponent>().SuperPower));
 
-            ExtrasDriver.Putt(ball, 40);
+            GameDriver.Putt(ball, 0.4f);
             GameDriver.Frames(5);
-            ExtrasDriver.ClickA();
+            GameDriver.Press(Buttons.A);
 
             GameDriver.WaitUntil(() => physics.Position.Z > 3.0f);
             Assert.True(GameDriver.Run(() => physics.Velocity.X) < -5.0f);
@@ -97,10 +94,10 @@ namespace Minigolf.Tests
         public void EveryDirectionNamedPowerGoesTheWayItsNameSays()
         {
             BallModeComponent ball = Aiming(9);
-            SpherePhysicsComponent physics = Physics(ball);
+            SpherePhysicsComponent physics = GameDriver.Physics(ball);
             SuperPowerComponent power = ball.Owner.Components.FindComponent<SuperPowerComponent>();
-            ExtrasDriver.Putt(ball, 10);
-            ExtrasDriver.Throw(ball, new Vector3(-20, -1, 0.2f), Vector3.Zero);
+            GameDriver.Putt(ball, 0.0f);
+            GameDriver.Throw(ball, new Vector3(-20, -1, 0.2f), Vector3.Zero);
 
             string wrong = "";
             for (int skin = 0; skin <= 30; skin++)
@@ -115,10 +112,10 @@ namespace Minigolf.Tests
                 // The ball, made with a power so that its power ticks, takes the skin's power as a
                 // new roll begins.
                 GameDriver.Run(() => { power.EndRolling(); power.SuperPower = GameData.BallSkinList[skin].superPower; power.BeginRolling(); });
-                ExtrasDriver.Throw(ball, new Vector3(-20, 40, 0.2f), new Vector3(0, 10, 0));
+                GameDriver.Throw(ball, new Vector3(-20, 40, 0.2f), new Vector3(0, 10, 0));
                 GameDriver.Frames(2);
                 Vector3 before = GameDriver.Run(() => physics.Velocity);
-                ExtrasDriver.ClickA();
+                GameDriver.Press(Buttons.A);
                 Vector3 kick = GameDriver.Run(() => physics.Velocity) - before;
                 float top = 0;
                 for (int i = 0; i < 15; i++)

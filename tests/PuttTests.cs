@@ -13,11 +13,6 @@ namespace Minigolf.Tests
     [Collection("Game")]
     public class PuttTests
     {
-        static SpherePhysicsComponent Physics(BallModeComponent ball)
-        {
-            return ball.Owner.Components.FindComponent<SpherePhysicsComponent>();
-        }
-
         static int Strokes(int player)
         {
             return GameDriver.Run(() => MenuTests.Field<int[]>(GameManager.Instance, "_playerScore")[player]);
@@ -26,21 +21,19 @@ namespace Minigolf.Tests
         [Fact]
         public void APuttRollsForwardSlowsAndRestsAndTheNextPlayersTurnBegins()
         {
-            BallModeComponent ball = GameDriver.BeginHole(0, 2);
-            GameDriver.Press(Buttons.A);
-            GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.AimMode);
-            Vector3 start = GameDriver.Run(() => Physics(ball).Position);
+            BallModeComponent ball = GameDriver.Aiming(0, 2);
+            Vector3 start = GameDriver.Run(() => GameDriver.Physics(ball).Position);
 
-            GameDriver.Putt(20);
+            GameDriver.Putt(ball, 0.15f);
             GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.RollingMode);
             GameDriver.Frames(10);
-            float speed = GameDriver.Run(() => Physics(ball).Velocity.Length());
+            float speed = GameDriver.Run(() => GameDriver.Physics(ball).Velocity.Length());
             Assert.True(speed > 1.0f);
             GameDriver.Frames(20);
-            Assert.True(GameDriver.Run(() => Physics(ball).Velocity.Length()) < speed);
+            Assert.True(GameDriver.Run(() => GameDriver.Physics(ball).Velocity.Length()) < speed);
 
             GameDriver.WaitUntil(() => GameManager.Instance.CurrentBall == 1, 20000);
-            Vector3 end = GameDriver.Run(() => Physics(ball).Position);
+            Vector3 end = GameDriver.Run(() => GameDriver.Physics(ball).Position);
             Assert.True(end.Y - start.Y > 1.0f);
             Assert.True(System.Math.Abs(end.Z - start.Z) < 0.01f);
             Assert.Equal(1, Strokes(0));
@@ -51,17 +44,15 @@ namespace Minigolf.Tests
         [Fact]
         public void AHardPuttOffTheEdgeComesBackToTheCheckpointAndCostsAStroke()
         {
-            BallModeComponent ball = GameDriver.BeginHole(0);
-            GameDriver.Press(Buttons.A);
-            GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.AimMode);
+            BallModeComponent ball = GameDriver.Aiming(0);
             GameDriver.Run(() => ball.AimX = 0.3f);
-            Vector3 start = GameDriver.Run(() => Physics(ball).Position);
+            Vector3 start = GameDriver.Run(() => GameDriver.Physics(ball).Position);
 
-            GameDriver.Putt(78);
-            GameDriver.WaitUntil(() => Physics(ball).Position.Z < -10.0f, 20000);
+            GameDriver.Putt(ball, 1.0f);
+            GameDriver.WaitUntil(() => GameDriver.Physics(ball).Position.Z < -10.0f, 20000);
             GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.AimMode, 20000);
 
-            Assert.Equal(start, GameDriver.Run(() => Physics(ball).Position));
+            Assert.Equal(start, GameDriver.Run(() => GameDriver.Physics(ball).Position));
             Assert.Equal(2, Strokes(0));
             GameDriver.EndCourse();
         }
@@ -69,9 +60,7 @@ namespace Minigolf.Tests
         [Fact]
         public void BOpensThePauseMenuAndContinueResumes()
         {
-            BallModeComponent ball = GameDriver.BeginHole(0);
-            GameDriver.Press(Buttons.A);
-            GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.AimMode);
+            BallModeComponent ball = GameDriver.Aiming(0);
 
             GameDriver.Press(Buttons.B);
             Assert.IsType<InGameMenu>(GameDriver.FocusMenu());

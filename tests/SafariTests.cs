@@ -1,6 +1,7 @@
 using GarageGames.Torque.Core;
 using GarageGames.Torque.T3D;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using NsMinigolf;
 using Xunit;
 
@@ -46,9 +47,10 @@ namespace Minigolf.Tests
             BallModeComponent ball = GameDriver.BeginHole(2, 1, GameMode.SafariRace);
             TorqueObject lion = Find("SafariLion"), zebra = Find("SafariZebra"), blocker = Find("CupBlocker");
             Assert.True(Up(lion) && Up(zebra) && Up(blocker));
-            ExtrasDriver.Aim(ball);
+            GameDriver.Press(Buttons.A);
+            GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.AimMode);
 
-            ExtrasDriver.Putt(ball, 60);
+            GameDriver.Putt(ball, 0.65f);
             GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.InCupMode);
 
             Assert.Equal(new[] { true, true }, Got(0));
@@ -63,21 +65,22 @@ namespace Minigolf.Tests
         {
             BallModeComponent first = GameDriver.BeginHole(2, 2, GameMode.Safari);
             TorqueObject lion = Find("SafariLion"), zebra = Find("SafariZebra"), blocker = Find("CupBlocker");
-            ExtrasDriver.Aim(first);
+            GameDriver.Press(Buttons.A);
+            GameDriver.WaitUntil(() => first.Mode == GolfBallMode.AimMode);
             SpherePhysicsComponent physics = first.Owner.Components.FindComponent<SpherePhysicsComponent>();
 
             // The first player's ball is put on the lion's left end, then thrown at the blocker
             // past the zebra.
-            ExtrasDriver.Throw(first, new Vector3(-2, 4, 0.2f), Vector3.Zero);
+            GameDriver.Throw(first, new Vector3(-2, 4, 0.2f), Vector3.Zero);
             GameDriver.WaitUntil(() => !lion.Components.FindComponent<T3DSceneComponent>().Visible);
-            ExtrasDriver.Throw(first, new Vector3(-2, 8, 0.2f), new Vector3(0, 8, 0));
+            GameDriver.Throw(first, new Vector3(-2, 8, 0.2f), new Vector3(0, 8, 0));
             GameDriver.WaitUntil(() => physics.Velocity.Y < 0);
             Assert.True(GameDriver.Run(() => physics.Position.Y) < 10.5f);
             Assert.Equal(new[] { true, false }, Got(0));
             Assert.True(Up(blocker));
 
             GameDriver.WaitUntil(() => physics.AtRest());
-            ExtrasDriver.Putt(first, 5);
+            GameDriver.Putt(first, 0.0f);
             GameDriver.WaitUntil(() => GameManager.Instance.CurrentBall == 1);
 
             // The second player's turn shows the lion again, and he holds nothing.

@@ -42,6 +42,8 @@ namespace NsMinigolf
         protected bool _cupView;
         protected int _fixedIndex;
         protected HashSet<int> _primed = new HashSet<int>();
+        protected T3DSceneComponent _start;
+        protected T3DSceneComponent _cup;
         protected List<Vector3> _fixedPositions = new List<Vector3>();
 
         /// <summary>
@@ -157,8 +159,10 @@ namespace NsMinigolf
             if (camera == null || GameManager.Instance == null)
                 return;
             T3DSceneComponent cameraScene = camera.Owner.Components.FindComponent<T3DSceneComponent>();
-            Vector3 start = _FindPosition("StartPoint");
-            Vector3 cup = _FindPosition("CupFlag");
+            _start = _start ?? _FindScene("StartPoint");
+            _cup = _cup ?? _FindScene("CupFlag");
+            Vector3 start = _start != null ? _start.Position : Vector3.Zero;
+            Vector3 cup = _cup != null ? _cup.Position : Vector3.Zero;
             Vector3 up = -Game.Instance.GravityDirection;
             TorqueObject ball = _GetBall();
             Vector3 ballPosition = ball != null ? ball.Components.FindComponent<SpherePhysicsComponent>().Position : start;
@@ -251,11 +255,10 @@ namespace NsMinigolf
             return balls[_golfBall];
         }
 
-        protected static Vector3 _FindPosition(string name)
+        protected static T3DSceneComponent _FindScene(string name)
         {
             TorqueObject obj = TorqueObjectDatabase.Instance.FindObject<TorqueObject>(name);
-            T3DSceneComponent scene = obj != null ? obj.Components.FindComponent<T3DSceneComponent>() : null;
-            return scene != null ? scene.Position : Vector3.Zero;
+            return obj != null ? obj.Components.FindComponent<T3DSceneComponent>() : null;
         }
 
         /// <summary>

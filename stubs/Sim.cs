@@ -175,6 +175,7 @@ namespace GarageGames.Torque.Sim
 			public ITickObject Tick;
 			public IAnimatedObject Animation;
 			public float Order;
+			public bool Removed;
 		}
 
 		static readonly ProcessList _instance = new ProcessList();
@@ -208,7 +209,11 @@ namespace GarageGames.Torque.Sim
 		public void RemoveObject(TorqueObject owner)
 		{
 			lock (_lock)
-				_callbacks.RemoveAll(c => c.Owner == owner);
+			{
+				foreach (Callback c in _callbacks)
+					c.Removed |= c.Owner == owner;
+				_callbacks.RemoveAll(c => c.Removed);
+			}
 		}
 
 		void _Add(Callback callback)
@@ -233,17 +238,11 @@ namespace GarageGames.Torque.Sim
 			lock (_lock)
 				copy = _callbacks.ToArray();
 			foreach (Callback c in copy)
-				if (c.Tick != null && _Contains(c))
+				if (c.Tick != null && !c.Removed)
 					c.Tick.ProcessTick(null, dt);
 			foreach (Callback c in copy)
-				if (c.Animation != null && _Contains(c))
+				if (c.Animation != null && !c.Removed)
 					c.Animation.UpdateAnimation(dt);
-		}
-
-		bool _Contains(Callback c)
-		{
-			lock (_lock)
-				return _callbacks.Contains(c);
 		}
 	}
 }

@@ -34,11 +34,6 @@ namespace Minigolf.Tests
         static readonly string[] OK = { "Good!", "Alright!", "Swell!", "Cool!" };
         static readonly string[] Bad = { "Fiddlesticks!", "Hoo Boy!", "Rats!" };
 
-        static int Score(int player)
-        {
-            return GameDriver.Run(() => MenuTests.Field<int[]>(GameManager.Instance, "_playerScore")[player]);
-        }
-
         /// <summary>
         /// The lines of the popup message on screen, read back from its letters' bitmaps.
         /// </summary>
@@ -171,30 +166,30 @@ namespace Minigolf.Tests
             GameDriver.Press(Buttons.A);
             GameDriver.WaitUntil(() => first.Mode == GolfBallMode.AimMode);
             GameDriver.Frames(30);
-            Assert.Equal(0, Score(0));
+            Assert.Equal(0, GameDriver.Score(0));
 
             Miss();
             // The same player putts again, the clock running.
             GameDriver.WaitUntil(() => first.Mode == GolfBallMode.AimMode);
             Assert.Equal(0, GameDriver.Run(() => GameManager.Instance.CurrentBall));
-            (float clock, int score) before = GameDriver.Run(() => (Game.Instance.Engine.TorqueTime, Score(0)));
+            (float clock, int score) before = GameDriver.Run(() => (Game.Instance.Engine.TorqueTime, GameDriver.Score(0)));
             GameDriver.Frames(30);
-            (float clock, int score) after = GameDriver.Run(() => (Game.Instance.Engine.TorqueTime, Score(0)));
+            (float clock, int score) after = GameDriver.Run(() => (Game.Instance.Engine.TorqueTime, GameDriver.Score(0)));
             Assert.True(before.score > 0);
             Assert.InRange(after.score - before.score, (int)(after.clock - before.clock) - 1, (int)(after.clock - before.clock) + 1);
 
             GameDriver.Putt(first, Full);
             GameDriver.WaitUntil(() => first.Mode == GolfBallMode.InCupMode);
-            int time = Score(0);
+            int time = GameDriver.Score(0);
             Assert.Equal(GameModeInfo.FormatScore(time - 30000, true), Popup()[1]);
             GameDriver.Frames(30);
-            Assert.Equal(time, Score(0));
+            Assert.Equal(time, GameDriver.Score(0));
 
             // The next player's clock waits for their first putt.
             GameDriver.Press(Buttons.A);
             GameDriver.WaitUntil(() => GameManager.Instance.CurrentBall == 1);
             GameDriver.Claim();
-            Assert.Equal(0, Score(1));
+            Assert.Equal(0, GameDriver.Score(1));
             GameDriver.EndCourse();
         }
 

@@ -233,6 +233,19 @@ namespace Minigolf.Tests
             });
         }
 
+        /// <summary>
+        /// The player's score on the hole being played: strokes, or race time in ms.
+        /// </summary>
+        public static int Score(int player)
+        {
+            return Run(() => MenuTests.Field<int[]>(GameManager.Instance, "_playerScore")[player]);
+        }
+
+        public static T Find<T>(string name) where T : class
+        {
+            return Run(() => GarageGames.Torque.Core.TorqueObjectDatabase.Instance.FindObject<T>(name));
+        }
+
         public static void EndCourse()
         {
             Run(() =>

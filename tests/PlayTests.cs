@@ -15,11 +15,6 @@ namespace Minigolf.Tests
     [Collection("Game")]
     public class PlayTests
     {
-        static T Find<T>(string name) where T : class
-        {
-            return GameDriver.Run(() => TorqueObjectDatabase.Instance.FindObject<T>(name));
-        }
-
         [Fact]
         public void PlayLoadsTheHoleAndTheFirstPlayerClaimsAPadPositionsAndAims()
         {
@@ -43,8 +38,8 @@ namespace Minigolf.Tests
 
             GameDriver.Press(Buttons.A);
             GameDriver.WaitUntil(() => GameManager.Instance.Mode == GameStatus.PlayerTurn);
-            TorqueObject ball = Find<TorqueObject>("GolfBall_1");
-            Assert.NotNull(Find<TorqueObject>("GolfBall_2"));
+            TorqueObject ball = GameDriver.Find<TorqueObject>("GolfBall_1");
+            Assert.NotNull(GameDriver.Find<TorqueObject>("GolfBall_2"));
             BallModeComponent mode = ball.Components.FindComponent<BallModeComponent>();
             T3DSceneComponent scene = ball.Components.FindComponent<T3DSceneComponent>();
             Assert.Equal(new Vector3(0, -1, 0.2f), scene.Position);
@@ -64,9 +59,9 @@ namespace Minigolf.Tests
 
             GameDriver.Run(() => { Game.Instance.EndHole(); Game.Instance.EndCourse(); });
             Assert.IsType<SetupMainScreen>(GameDriver.FocusMenu());
-            Assert.Null(Find<TorqueObject>("StartPoint"));
-            Assert.Null(Find<TorqueObject>("GolfBall_1"));
-            Assert.Null(Find<TorqueObject>("GameManager"));
+            Assert.Null(GameDriver.Find<TorqueObject>("StartPoint"));
+            Assert.Null(GameDriver.Find<TorqueObject>("GolfBall_1"));
+            Assert.Null(GameDriver.Find<TorqueObject>("GameManager"));
             Assert.False(GameDriver.Run(() => ball.IsRegistered));
         }
     }

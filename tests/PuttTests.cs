@@ -13,11 +13,6 @@ namespace Minigolf.Tests
     [Collection("Game")]
     public class PuttTests
     {
-        static int Strokes(int player)
-        {
-            return GameDriver.Run(() => MenuTests.Field<int[]>(GameManager.Instance, "_playerScore")[player]);
-        }
-
         [Fact]
         public void APuttRollsForwardSlowsAndRestsAndTheNextPlayersTurnBegins()
         {
@@ -36,7 +31,7 @@ namespace Minigolf.Tests
             Vector3 end = GameDriver.Run(() => GameDriver.Physics(ball).Position);
             Assert.True(end.Y - start.Y > 1.0f);
             Assert.True(System.Math.Abs(end.Z - start.Z) < 0.01f);
-            Assert.Equal(1, Strokes(0));
+            Assert.Equal(1, GameDriver.Score(0));
             Assert.Equal(GolfBallMode.WaitingMode, GameDriver.Run(() => ball.Mode));
             GameDriver.EndCourse();
         }
@@ -53,7 +48,7 @@ namespace Minigolf.Tests
             GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.AimMode, 20000);
 
             Assert.Equal(start, GameDriver.Run(() => GameDriver.Physics(ball).Position));
-            Assert.Equal(2, Strokes(0));
+            Assert.Equal(2, GameDriver.Score(0));
             GameDriver.EndCourse();
         }
 

@@ -15,11 +15,6 @@ namespace Minigolf.Tests
     [Collection("Game")]
     public class SafariTests
     {
-        static TorqueObject Find(string name)
-        {
-            return GameDriver.Run(() => TorqueObjectDatabase.Instance.FindObject<TorqueObject>(name));
-        }
-
         /// <summary>
         /// Whether the object is drawn, and for an animal whether its trigger is armed, for the
         /// blocker whether balls collide with it.
@@ -45,7 +40,7 @@ namespace Minigolf.Tests
         public void RollingThroughEveryAnimalOpensTheCupAndTheBallDropsIn()
         {
             BallModeComponent ball = GameDriver.BeginHole(2, 1, GameMode.SafariRace);
-            TorqueObject lion = Find("SafariLion"), zebra = Find("SafariZebra"), blocker = Find("CupBlocker");
+            TorqueObject lion = GameDriver.Find<TorqueObject>("SafariLion"), zebra = GameDriver.Find<TorqueObject>("SafariZebra"), blocker = GameDriver.Find<TorqueObject>("CupBlocker");
             Assert.True(Up(lion) && Up(zebra) && Up(blocker));
             GameDriver.Press(Buttons.A);
             GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.AimMode);
@@ -64,7 +59,7 @@ namespace Minigolf.Tests
         public void EachPlayerCollectsForHimselfAndTheCupStaysBlockedUntilHeHasAll()
         {
             BallModeComponent first = GameDriver.BeginHole(2, 2, GameMode.Safari);
-            TorqueObject lion = Find("SafariLion"), zebra = Find("SafariZebra"), blocker = Find("CupBlocker");
+            TorqueObject lion = GameDriver.Find<TorqueObject>("SafariLion"), zebra = GameDriver.Find<TorqueObject>("SafariZebra"), blocker = GameDriver.Find<TorqueObject>("CupBlocker");
             GameDriver.Press(Buttons.A);
             GameDriver.WaitUntil(() => first.Mode == GolfBallMode.AimMode);
             SpherePhysicsComponent physics = first.Owner.Components.FindComponent<SpherePhysicsComponent>();

@@ -165,7 +165,7 @@ namespace GarageGames.Torque.Sim
 
 	/// <summary>
 	/// Tick callbacks run in order of their key (0 first, 1 last, 0.5 by default), then animation
-	/// callbacks; both lists are copied before they are walked.
+	/// callbacks; both lists are copied before they are walked. An owner's tick object is held once.
 	/// </summary>
 	public class ProcessList
 	{
@@ -220,6 +220,8 @@ namespace GarageGames.Torque.Sim
 		{
 			lock (_lock)
 			{
+				if (callback.Tick != null && _callbacks.Exists(c => c.Owner == callback.Owner && c.Tick == callback.Tick))
+					return;
 				int i = _callbacks.Count;
 				while (i > 0 && _callbacks[i - 1].Order > callback.Order)
 					i--;

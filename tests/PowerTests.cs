@@ -1,5 +1,6 @@
 using System;
 using GarageGames.Torque.Core;
+using GarageGames.Torque.Sim;
 using GarageGames.Torque.T3D;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -11,7 +12,7 @@ namespace Minigolf.Tests
     /// <summary>
     /// Power-up triggers, a boost pad and the balls' super powers on the tests' power hole: a wide
     /// green with, on the line from the pad, SuperStop at y 4, SuperGrow at y 8 and SuperJump at
-    /// y 12, and a boost pad at (10, 0) pushing towards +x.
+    /// y 12, and a boost pad at (10, 0) pushing towards +x, its cone sweeping one degree in 100 s.
     /// </summary>
     [Collection("Game")]
     public class PowerTests
@@ -65,6 +66,14 @@ namespace Minigolf.Tests
             Vector3 velocity = GameDriver.Run(() => physics.Velocity);
             Assert.InRange(velocity.X, 0.8f * 0.5f / physics.Mass, 0.5f / physics.Mass);
             Assert.InRange(velocity.Y / velocity.X, -0.1f, 0.1f);
+
+            // Its cone sweeps at the authored rate: the whole degree in YawTime's 100 seconds.
+            TriggerComponent pad = GameDriver.Find<TorqueObject>("Boost").Components.FindComponent<TriggerComponent>();
+            Func<(float, float)> sweep = () => (ProcessList.Instance.CurrentTimeMS / 1000.0f, MenuTests.Field<float>(pad, "_yawProgress"));
+            (float time, float progress) before = GameDriver.Run(sweep);
+            GameDriver.Frames(30);
+            (float time, float progress) after = GameDriver.Run(sweep);
+            Assert.Equal((after.time - before.time) / 100.0f, before.progress - after.progress, 4);
             GameDriver.EndCourse();
         }
 

@@ -15,7 +15,8 @@ namespace NsMinigolf
     /// along its aim; the rolling view follows the ball; fixed views stand at the hole's
     /// FixedPositions and watch the ball; the cup view watches the cup. The flyby and the overview
     /// end with A, the flyby also by itself: at the start of a hole the first turn begins, in play
-    /// the ball leaves its camera mode.
+    /// the ball leaves its camera mode. Under the pause menu the flyby's time stands and A is the
+    /// menu's.
     /// </summary>
     public class ViewModeComponent : TorqueComponent, ITickObject
     {
@@ -172,6 +173,11 @@ namespace NsMinigolf
             float moveX;
             float moveY;
             GameManager.Instance.GetMove(dt, out fire, out moveX, out moveY);
+            if (InGameMenu.Instance != null)
+            {
+                dt = 0.0f;
+                fire = false;
+            }
 
             Vector3 eye;
             Vector3 target = ballPosition;

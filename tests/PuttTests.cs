@@ -1,4 +1,5 @@
 using GarageGames.Torque.Core;
+using GarageGames.Torque.Sim;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using NsMinigolf;
@@ -64,6 +65,26 @@ namespace Minigolf.Tests
             GameDriver.Press(Buttons.B);
             Assert.Null(GameDriver.FocusMenu());
             Assert.False(GameDriver.Run(() => MenuTests.Field<bool>(GameManager.Instance, "_isPaused")));
+            GameDriver.EndCourse();
+        }
+
+        [Fact]
+        public void PausedDuringTheFlybyTheHoleWaitsAndAfterContinueTheTurnBegins()
+        {
+            GameDriver.LoadHole(0);
+            GameDriver.Press(Buttons.B);
+            Assert.IsType<InGameMenu>(GameDriver.FocusMenu());
+            float paused = GameDriver.Run(() => ProcessList.Instance.CurrentTimeMS);
+            GameDriver.WaitUntil(() => ProcessList.Instance.CurrentTimeMS > paused + 6000.0f);
+            Assert.Equal(CameraViewMode.FlybyViewMode, GameDriver.Run(() => ViewModeComponent.Find().ViewMode));
+
+            GameDriver.Press(Buttons.B);
+            GameDriver.WaitUntil(() => GameManager.Instance.Mode == GameStatus.PlayerTurn);
+            BallModeComponent ball = GameDriver.Run(() => GameManager.Instance.GetCurrentBall().Components.FindComponent<BallModeComponent>());
+            Assert.Equal(GolfBallMode.NeedControlMode, GameDriver.Run(() => ball.Mode));
+            GameDriver.Press(Buttons.Start, 1);
+            Assert.Equal(GolfBallMode.PositionMode, GameDriver.Run(() => ball.Mode));
+            Assert.Equal(1, GameDriver.Run(() => MenuTests.Field<int[]>(GameManager.Instance, "_playerControl")[0]));
             GameDriver.EndCourse();
         }
     }

@@ -16,7 +16,7 @@ namespace NsMinigolf
     /// FixedPositions and watch the ball; the cup view watches the cup. The flyby and the overview
     /// end with A, the flyby also by itself: at the start of a hole the first turn begins, in play
     /// the ball leaves its camera mode. Under the pause menu the flyby's time stands and A is the
-    /// menu's.
+    /// menu's. The audio listener stands where the camera is.
     /// </summary>
     public class ViewModeComponent : TorqueComponent, ITickObject
     {
@@ -232,8 +232,12 @@ namespace NsMinigolf
                 target = cup;
             }
 
+            Matrix aimed = MatrixUtil.CreateAimedTransform(Vector3.Zero, target - eye);
             cameraScene.Position = eye;
-            cameraScene.Rotation = Quaternion.CreateFromRotationMatrix(MatrixUtil.CreateAimedTransform(Vector3.Zero, target - eye));
+            cameraScene.Rotation = Quaternion.CreateFromRotationMatrix(aimed);
+            Game.Instance.Listener.Position = eye;
+            Game.Instance.Listener.Forward = aimed.Up;
+            Game.Instance.Listener.Up = aimed.Backward;
         }
 
         public void InterpolateTick(float k)

@@ -138,7 +138,8 @@ namespace Minigolf.Tests
         [Fact]
         public void HolesPlayTheAmbienceOfTheirStyleAndAnEmitterSoundsByItsDistance()
         {
-            // Golden Hills: no looping sound, a random one planned; the brook sounds by distance.
+            // Golden Hills: no looping sound, a random one planned; the brook sounds by its distance
+            // from the camera.
             GameDriver.LoadHole(ExtrasHole, 1, GameMode.Normal, 1);
             AudioEmitterComponent brook = GameDriver.Run(() => Obj("Brook").Components.FindComponent<AudioEmitterComponent>());
             Cue cue = brook.AudioCue;
@@ -148,7 +149,7 @@ namespace Minigolf.Tests
                 Assert.Null(MenuTests.Field<Cue>(GameManager.Instance, "_ambLoopSound"));
                 Assert.NotEqual(-1, MenuTests.Field<int>(GameManager.Instance, "_ambSchId"));
                 Assert.Equal("Ambient Waves", cue.Name);
-                float distance = (Game.Instance.Listener.Position - new Vector3(4, 10, 0)).Length();
+                float distance = (Camera() - new Vector3(4, 10, 0)).Length();
                 Assert.Equal(distance / 40.0f * 100.0f, cue.GetVariable("DistancePercent"), 3);
                 Assert.Equal(0.5f, cue.GetVariable("Volume"));
             });

@@ -129,8 +129,11 @@ namespace NsMinigolf
 		protected override void _OnUnregister()
 		{
 			base._OnUnregister();
-            // Passing null stops and disposes the current cue without starting a new one.
+            // Passing null stops and disposes the current cue without starting a new one. The name
+            // is kept for a later registration.
+            string audioName = _audioName;
             _SetAudioName(null);
+            _audioName = audioName;
 		}
 
         /// <summary>
@@ -166,6 +169,7 @@ namespace NsMinigolf
                 {
                     _audioCue = Game.Instance.Play2DSound(_audioName);
                 }
+                _SetVolume(_volume);
                 return _audioCue != null;
             }
 

@@ -769,10 +769,11 @@ namespace NsMinigolf
                     _needRelease = true;
 
                     // The putter is pointed at the cup only when aiming starts fresh. Coming back
-                    // from placement or the backswing keeps the player's own aim.
+                    // from placement, the backswing or camera mode keeps the player's own aim.
                     if (oldMode != GolfBallMode.PositionMode &&
                         oldMode != GolfBallMode.AimMode &&
-                        oldMode != GolfBallMode.BackswingMode)
+                        oldMode != GolfBallMode.BackswingMode &&
+                        oldMode != GolfBallMode.CameraMode)
                     {
                         TorqueObject hole = GarageGames.Torque.Core.TorqueObjectDatabase.Instance.FindObject("CupFlag") as TorqueObject;
 

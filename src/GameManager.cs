@@ -1038,7 +1038,7 @@ namespace NsMinigolf
 
         protected virtual void _PlayEnterCupSounds(object obj, ScheduledEventArguments args)
         {
-            _sfxSched1 = -2;
+            _sfxSched2 = -1;
             EnterCupEnum ece = (EnterCupEnum)args.DataToSend;
             if (ece == EnterCupEnum.HoleInOne)
                 Game.Instance.Play2DSound("Hole In One");

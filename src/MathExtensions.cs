@@ -14,14 +14,15 @@ namespace NsMinigolf
         }
 
         /// <summary>
-        /// Returns the axis in X, Y, Z and the angle in radians in W. An identity rotation (W == 1)
-        /// gives the Z axis with angle 0, which avoids dividing by zero below.
+        /// Returns the axis in X, Y, Z and the angle in radians in W. An identity rotation (W == 1
+        /// or -1, or rounded just past either) gives the Z axis with angle 0, which avoids
+        /// dividing by zero, or the root of a negative number, below.
         /// </summary>
         public static Vector4 ToAngAxis(this Quaternion quat)
         {
             Vector4 ret = new Vector4();
             
-            if (quat.W == 1.0)
+            if (Math.Abs(quat.W) >= 1.0)
                 return new Vector4(0, 0, 1, 0);
 
             // This is sin(angle/2), the length of the vector part. For example W = 0.7071 gives x

@@ -2991,11 +2991,11 @@ namespace NsMinigolf
             rot = new Microsoft.Xna.Framework.Matrix();
 
             Microsoft.Xna.Framework.Vector3 axisX;
-            // A helper axis is needed for the cross product. If axisZ is almost parallel to +Z (Z
-            // > 0.95), crossing it with +Z would give a near-zero vector, so +Y is used instead.
-            // For example, axisZ = (0,0,1) takes (0,1,0), while a sloped normal such as
-            // (0.3,0,0.95) still takes (0,0,1).
-            Microsoft.Xna.Framework.Vector3 axisY = (axisZ.Z > 0.95) ? new Microsoft.Xna.Framework.Vector3(0, 1, 0) : new Microsoft.Xna.Framework.Vector3(0, 0, 1);
+            // A helper axis is needed for the cross product. If axisZ is almost parallel to +Z or
+            // -Z (|Z| > 0.95 of its length), crossing it with +Z would give a near-zero vector, so
+            // +Y is used instead. For example, axisZ = (0,0,1), (0,0,-1) and (0,0,0.5) take
+            // (0,1,0), while a sloped normal such as (0.32,0,0.95) still takes (0,0,1).
+            Microsoft.Xna.Framework.Vector3 axisY = (Math.Abs(axisZ.Z) > 0.95 * axisZ.Length()) ? new Microsoft.Xna.Framework.Vector3(0, 1, 0) : new Microsoft.Xna.Framework.Vector3(0, 0, 1);
 
             // X is perpendicular to both axisZ and the helper axis. For axisZ = (0,0,1) and helper
             // (0,1,0), X = (-1,0,0).

@@ -356,7 +356,7 @@ namespace NsMinigolf
             }
             else
             {
-                _startTime += (float)PathManager.Instance.Time - _beginPauseTime;
+                _startTime = (float)PathManager.Instance.Time - _beginPauseTime;
             }
         }
         

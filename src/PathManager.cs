@@ -65,7 +65,7 @@ namespace NsMinigolf
 
     /// <summary>
     /// Single shared clock for all paths. Constructing one replaces Instance, and Dispose clears
-    /// it.
+    /// it while it is still this one.
     /// </summary>
     public class PathManager : TorqueObject, IDisposable
     {
@@ -77,6 +77,7 @@ namespace NsMinigolf
         protected double _startTime;
         protected bool _disposed;
         protected bool _ticking;
+        protected Thread _tickThread;
         protected bool _adjusted;
         protected float _lastTick;
         protected PrePathManager _prePath;
@@ -162,8 +163,9 @@ namespace NsMinigolf
             ProcessList.Instance.RemoveObject(this);
             _prePath.Dispose();
             _postPath.Dispose();
-            // Clearing Instance turns both phase callbacks into no-ops.
-            _manager = null;
+            // Clearing Instance turns both phase callbacks into no-ops. A newer manager keeps it.
+            if (_manager == this)
+                _manager = null;
             _pathedList.Clear();
         }
 
@@ -173,6 +175,7 @@ namespace NsMinigolf
             _time = (ProcessList.Instance.CurrentTimeMS / 1000.0) - _startTime;
 
             _ticking = true;
+            _tickThread = Thread.CurrentThread;
 
             foreach (PathComponent p in _pathedList)
                 p.CalculateNext(timeStep);
@@ -194,16 +197,17 @@ namespace NsMinigolf
 
         public void AddPathObject(PathComponent path)
         {
-            // Waits until the post phase clears _ticking, so the list never changes between
-            // calculate and advance or while either phase is enumerating it.
-            while (_ticking)
+            // Another thread (a loader) waits until the post phase clears _ticking, so the list
+            // never changes between calculate and advance or while either phase is enumerating
+            // it. The ticking thread itself cannot wait for its own post phase.
+            while (_ticking && _tickThread != Thread.CurrentThread)
                 Thread.Sleep(5);
             _pathedList.Add(path);
         }
 
         public void ResetPathList()
         {
-            while (_ticking)
+            while (_ticking && _tickThread != Thread.CurrentThread)
                 Thread.Sleep(5);
             _pathedList.Clear();
         }

@@ -273,9 +273,8 @@ namespace NsMinigolf
         {
             if (this._locked)
             {
-                // The exception is created but not thrown, so on a locked definition this call
-                // returns quietly and changes nothing.
-                new Exception("Cannot set friction parameters on locked PhysicalSurfaceDefinition!");
+                // A locked definition refuses the change.
+                throw new Exception("Cannot set friction parameters on locked PhysicalSurfaceDefinition!");
                 return;
             }
 
@@ -297,7 +296,7 @@ namespace NsMinigolf
         {
             if (this._locked)
             {
-                new Exception("Cannot set friction parameters on locked PhysicalSurfaceDefinition!");
+                throw new Exception("Cannot set friction parameters on locked PhysicalSurfaceDefinition!");
                 return;
             }
 
@@ -312,7 +311,7 @@ namespace NsMinigolf
         {
             if (this._locked)
             {
-                new Exception("Cannot set friction parameters on locked PhysicalSurfaceDefinition!");
+                throw new Exception("Cannot set friction parameters on locked PhysicalSurfaceDefinition!");
                 return;
             }
 

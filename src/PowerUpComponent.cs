@@ -79,7 +79,7 @@ namespace NsMinigolf
         public override void CopyTo(TorqueComponent dstComponent_)
         {
             base.CopyTo(dstComponent_);
-            SuperPowerComponent spc = (SuperPowerComponent)(dstComponent_);
+            PowerUpComponent spc = (PowerUpComponent)(dstComponent_);
             spc.SceneGroupName = this.SceneGroupName;
         }
 

@@ -189,8 +189,9 @@ namespace NsMinigolf
             base.CopyTo(dstComponent_);
 
             SkinComponent copy = (SkinComponent)dstComponent_;
-            // Passes the same list object, so later edits through either component affect both.
-            copy.SkinMaps = SkinMaps;
+            // The copy gets mappings of its own, so each object binds and keeps its own skin. A
+            // default mapping stays one (no MapFrom) and is filled in from the copy's shape.
+            copy.SkinMaps = SkinMaps.Select(m => new SkinMapping(m.HasFrom ? m.MapFrom : null, m.MapTo)).ToList();
         }
 
         public void SetSkinMap(string mapFrom, string mapTo)
@@ -275,6 +276,11 @@ namespace NsMinigolf
             if (_renderComponent == null)
                 return;
 
+            // The original names come back first, so each mapping binds by its original name and
+            // never to a material that another mapping renamed, as with A→B followed by B→C.
+            for (int i = 0; i < _skinMap.Count; ++i)
+                _skinMap[i].UnapplyMap();
+
             for (int i = 0; i < _skinMap.Count; ++i)
             {
                 if (_skinMap[i].MapFrom == null)
@@ -282,8 +288,7 @@ namespace NsMinigolf
             }
 
             // All mappings bind before any applies. Applying renames materials, so binding in the
-            // same loop could match a name that an earlier mapping just produced, as with A→B
-            // followed by B→C.
+            // same loop could match a name that an earlier mapping just produced.
             for (int i = 0; i < _skinMap.Count; ++i)
                 _skinMap[i].FindMap(ref _renderComponent);
 

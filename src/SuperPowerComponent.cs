@@ -405,7 +405,7 @@ namespace NsMinigolf
 			_superPowerShape = null;
 			
 			// turn off sound
-			if( _sound != null && _sound.IsCreated && !_sound.IsDisposed && _sound.IsPlaying )
+			if( _sound != null && _sound.IsCreated && !_sound.IsDisposed )
 			{
 				_sound.Stop(AudioStopOptions.Immediate);
 				_sound.Dispose();

@@ -226,10 +226,14 @@ namespace Minigolf.Tests
         {
             BallModeComponent ball = GameDriver.Aiming(CameraHole);
             ViewModeComponent vm = GameDriver.Run(() => ViewModeComponent.Find());
+            GameDriver.Push(-1, 0);
+            float aim = GameDriver.Run(() => ball.AimX);
+            Assert.NotEqual(0.0f, aim);
             Vector3 puttView = GameDriver.Run(() => Camera());
             Func<bool> hud = () => MenuTests.Field<bool>(GameManager.Instance.GameplayScreen, "_visible");
 
-            // Flyby (the first tile): the camera leaves the ball until A, then the putt goes on.
+            // Flyby (the first tile): the camera leaves the ball until A, then the putt goes on,
+            // aimed as the player aimed it.
             GameDriver.Press(Buttons.B);
             GameDriver.Press(Buttons.A);
             Assert.Equal(CameraViewMode.FlybyViewMode, GameDriver.Run(() => vm.ViewMode));
@@ -239,6 +243,7 @@ namespace Minigolf.Tests
             GameDriver.Press(Buttons.A);
             Assert.Equal(CameraViewMode.PuttViewMode, GameDriver.Run(() => vm.ViewMode));
             Assert.Equal(GolfBallMode.AimMode, GameDriver.Run(() => ball.Mode));
+            Assert.Equal(aim, GameDriver.Run(() => ball.AimX));
             Assert.True(GameDriver.Run(hud));
             AssertNear(puttView, GameDriver.Run(() => Camera()));
 
@@ -294,6 +299,41 @@ namespace Minigolf.Tests
                 Assert.IsType<GlowMaterial>(MaterialManager.Lookup("data\\shapes\\holes\\glow"));
                 Assert.IsType<DistortMaterial>(MaterialManager.Lookup("data\\shapes\\holes\\lava"));
                 Assert.IsType<MonochromeMaterial>(MaterialManager.Lookup("data\\shapes\\holes\\stone"));
+
+                // Mappings chained on one shape, golfball to red then red to blue, keep the first
+                // skin through later refreshes; a copy of them wears its own and leaves this one.
+                Func<SkinComponent, T3DTSRenderComponent> wear = skins =>
+                {
+                    TorqueObject obj = new TorqueObject();
+                    T3DSceneComponent scene = new T3DSceneComponent();
+                    scene.SceneGroup = "Skinned" + obj.GetHashCode();
+                    obj.Components.AddComponent(scene);
+                    T3DTSRenderComponent ts = new T3DTSRenderComponent();
+                    ts.SceneGroupName = scene.SceneGroup;
+                    ts.ShapeName = @"data\shapes\balls\golfball.dts";
+                    obj.Components.AddComponent(ts);
+                    obj.Components.AddComponent(skins);
+                    TorqueObjectDatabase.Instance.Register(obj);
+                    return ts;
+                };
+                SkinComponent chained = new SkinComponent();
+                chained.SetSkinMap("golfball", "red");
+                chained.SetSkinMap("red", "blue");
+                T3DTSRenderComponent first = wear(chained);
+                chained.SetSkinMap("golfball", "red");
+                Assert.Equal("red", first.Shape.MaterialList[0].Name);
+                SkinComponent copy = new SkinComponent();
+                chained.CopyTo(copy);
+                T3DTSRenderComponent second = wear(copy);
+                Assert.Equal("red", second.Shape.MaterialList[0].Name);
+                Assert.Equal("red", first.Shape.MaterialList[0].Name);
+                TorqueObjectDatabase.Instance.Unregister(first.Owner);
+                TorqueObjectDatabase.Instance.Unregister(second.Owner);
+
+                // An effect aimed straight down, or up by a short vector, points its Z axis that way.
+                foreach (Vector3 axis in new[] { -Vector3.UnitZ, 0.5f * Vector3.UnitZ })
+                    AssertNear(Vector3.Normalize(axis), Vector3.Transform(Vector3.Backward, ParticleHelper.CalcAxisQuaternion(axis)));
+                Assert.Equal(new Vector4(0, 0, 1, 0), new Quaternion(0, 0, 0, -1).ToAngAxis());
             });
 
             // The sign faces the camera; the tree fades from 12 units away to 4.
@@ -417,8 +457,39 @@ namespace Minigolf.Tests
                 AssertNear(new Vector3(0, 0, 45), gate.GetRotVelocity(), 0.1f);
                 Vector3 point = gate.Position + Vector3.UnitX;
                 AssertNear(new Vector3(0, -MathHelper.PiOver4, 0), gate.GetVelocity(point) - gate.GetVelocity(gate.Position), 0.01f);
+
+                // A pause holds the gate four 1/125 s steps back; resumed, it goes on from there.
+                float progress = gate.Progress;
+                gate.SetPaused(true);
+                gate.SetPaused(false);
+                Assert.InRange(gate.Progress, progress - 0.033f, progress - 0.031f);
+
+                // A path added by the thread that ticks, between the two phases, does not wait
+                // for itself.
+                PathManager paths = PathManager.Instance;
+                System.Threading.Thread ticker = new System.Threading.Thread(() =>
+                {
+                    paths.PreProcessTick(0.008f);
+                    paths.AddPathObject(gate);
+                    paths.PathComponentList.Remove(gate);
+                    paths.PostProcessTick(0.008f);
+                });
+                ticker.IsBackground = true;
+                ticker.Start();
+                Assert.True(ticker.Join(2000), "AddPathObject waited for its own tick");
             });
             GameDriver.EndCourse();
+
+            // A manager disposed after a newer one was made leaves the newer one in place.
+            GameDriver.Run(() =>
+            {
+                PathManager older = new PathManager();
+                PathManager newer = new PathManager();
+                older.Dispose();
+                Assert.Same(newer, PathManager.Instance);
+                newer.Dispose();
+                Assert.Null(PathManager.Instance);
+            });
         }
 
         [Fact]

@@ -34,6 +34,10 @@ namespace Minigolf.Tests
             BallModeComponent ball = Aiming(0);
             SpherePhysicsComponent physics = GameDriver.Physics(ball);
             T3DSceneComponent scene = ball.Owner.Components.FindComponent<T3DSceneComponent>();
+            PowerUpComponent powerUps = ball.Owner.Components.FindComponent<PowerUpComponent>();
+            PowerUpComponent copy = new PowerUpComponent();
+            GameDriver.Run(() => powerUps.CopyTo(copy));
+            Assert.Equal(powerUps.SceneGroupName, copy.SceneGroupName);
 
             GameDriver.Putt(ball, 0.65f);
             GameDriver.WaitUntil(() => ball.Mode == GolfBallMode.AimMode);

@@ -115,8 +115,9 @@ namespace NsMinigolf
 		public override void OnBackClick(bool value)
 		{
 			base.OnBackClick(value);
-			// Back always goes to player setup, even when the menu was opened from the main menu.
-			Game.Instance.SetMenu(new SetupPlayerScreen());
+			// Back does what Continue does, on release: it returns to the screen that opened this
+			// menu.
+			OnContinue(value);
 		}
 
 		public void OnContinue(bool value)

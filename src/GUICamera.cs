@@ -34,6 +34,7 @@ namespace NsMinigolf
             // Gives the camera a height of 2 units, which _recalculateTransform places along the
             // negative Y axis.
             _height = 2.0f;
+            _recalculateTransform();
         }
 	
         public float FOV 

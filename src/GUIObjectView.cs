@@ -327,14 +327,14 @@ namespace NsMinigolf
         public override void OnRender(Vector2 offset, GarageGames.Torque.MathUtil.RectangleF updateRect)
         {
             // if we're rendering a 3D shape, temporarily activate the lights
-            if (_useLight)
+            if (_useLight && _lightComponent != null)
                 Camera.SceneGraph.AddLight(_lightComponent.LightList[0]);
             
             // render as usual
             base.OnRender(offset, updateRect);
             
             // turn lights back off
-            if (_useLight)
+            if (_useLight && _lightComponent != null)
                 Camera.SceneGraph.RemoveLight(_lightComponent.LightList[0]);
         }
         #endregion
@@ -349,6 +349,10 @@ namespace NsMinigolf
         protected void _processRotate(object obj, ScheduledEventArguments args)
         {
             _rotateSchId = -1;
+
+            // apply the current offset
+            if (_rotateRate != 0.0f)
+                _timer += 25.0f / 1000.0f;
             _updateRotation();
         }
 
@@ -357,10 +361,10 @@ namespace NsMinigolf
         /// </summary>
         protected void _updateRotation()
         {
-            // apply the current offset
-            if (_rotateRate != 0.0f)
-                _timer += 25.0f / 1000.0f;
-            
+            // bail if no shape
+            if (_sceneComponent == null)
+                return;
+
             float yaw = _rotateRate * _timer + _yawOffset;
             // The spin goes into the roll argument because the shape's up axis is not the one
             // CreateFromYawPitchRoll treats as yaw.
@@ -513,6 +517,10 @@ namespace NsMinigolf
         /// </summary>
         protected void _updateLight()
         {
+            // bail if no light yet; _rebuildShape applies the values when it makes one
+            if (_lightComponent == null)
+                return;
+
             (_lightComponent.LightList[0] as DirectionalLight).Direction = _lightDirection;
             (_lightComponent.LightList[0] as DirectionalLight).DiffuseColor = _lightDiffuse.ToVector3();
             (_lightComponent.LightList[0] as DirectionalLight).AmbientColor = _lightAmbient.ToVector3();

@@ -255,11 +255,11 @@ namespace NsMinigolf
             {
                 MenuButton button = _buttonList[_currentButton];
                 button.Highlight(false);
-
-                _currentButton = index;
             }
 
-            _buttonList[_currentButton].Highlight(true);
+            _currentButton = index;
+            if (_currentButton != -1)
+                _buttonList[_currentButton].Highlight(true);
         }
 
         protected int GetButtonNumber()

@@ -210,7 +210,7 @@ namespace NsMinigolf
 				_settingOver[i].Bitmap = "data\\ui\\setup\\setupHiliteOver";
 				_settingOver[i].Visible = false;
 				// Offsets the highlight by one pixel on the right column and on the bottom row.
-				_settingOver[i].Position = new Vector2(i % 2, i / 2);
+				_settingOver[i].Position = new Vector2(mapper[i] % 2, mapper[i] / 2);
 				_settingOver[i].Size = new Vector2(99, 89);
 				_settingOver[i].Folder = _settingButton[i];
 

@@ -147,10 +147,12 @@ namespace NsMinigolf
 
         protected void _AdvanceToTitle(Object obj, ScheduledEventArguments args)
         {
-            // Once a skip has happened, this ignores the timer scheduled by _AdvanceToGG. Without
-            // this, the title sequence and the loading would start a second time.
+            // Runs once: after a skip, or once the timers have brought the title up, a later call
+            // from the timer scheduled by _AdvanceToGG or from a click returns here. Without this,
+            // the title sequence and the loading would start a second time.
             if (_skipped)
                 return;
+            _skipped = true;
 
             _title.Visible = true;
             _splashGG.Visible = false;
@@ -183,12 +185,6 @@ namespace NsMinigolf
             LoadThread.Name = "Master Loading Thread";
             LoadThread.Priority = ThreadPriority.Highest;
             LoadThread.Start();
-
-            // This blocks the calling thread until another party sets Loaded to true. The load
-            // thread shown here never sets it.
-            while (Loaded == false)
-                Thread.Sleep(500);
-       
         }
 
         protected void _ReadyToFinish(Object obj, ScheduledEventArguments args)

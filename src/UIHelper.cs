@@ -94,9 +94,8 @@ namespace NsMinigolf
                 // Spacing is added only for words after the first one on the line.
                 width += c > index ? font.Spacing: 0;
                 
-                // If the first word alone is wider than sizeX, c equals index, so the caller emits
-                // an empty line and skips one character.
-                if (width > sizeX)
+                // A first word wider than sizeX stays whole on its own line.
+                if (width > sizeX && c > index)
                     return c;
 
                 if (next != -1 && text[next] == '\n')

@@ -37,11 +37,20 @@ namespace Minigolf.Tests
             GameDriver.Run(() => { GameModeInfo.CourseIndex = 1; GameModeInfo.CourseMode = CourseMode.FrontNine; });
             GameDriver.Show(() => new SetupMainScreen());
 
-            GameDriver.Push(-1, 0);
-            GameDriver.Push(-1, 0);
-            GameDriver.Push(-1, 0);
-            GameDriver.Press(Buttons.A);
-            Assert.IsType<ExitMenu>(GameDriver.FocusMenu());
+            // Back returns to the main menu that opened the exit menu; Quit ends the program.
+            foreach (Buttons answer in new[] { Buttons.B, Buttons.A })
+            {
+                GameDriver.Push(-1, 0);
+                GameDriver.Push(-1, 0);
+                GameDriver.Push(-1, 0);
+                GameDriver.Press(Buttons.A);
+                Assert.IsType<ExitMenu>(GameDriver.FocusMenu());
+                if (answer == Buttons.B)
+                {
+                    GameDriver.Press(Buttons.B);
+                    Assert.IsType<SetupMainScreen>(GameDriver.FocusMenu());
+                }
+            }
 
             VirtualGamePad.SetButton(0, Buttons.A, true);
             GameDriver.Frames(4);

@@ -62,6 +62,16 @@ namespace Minigolf.Tests
 
             Assert.IsType<SetupPlayerScreen>(GameDriver.FocusMenu());
             Assert.Equal(3, GameModeInfo.PlayerBalls[0]);
+
+            // A ball view lit, turned, spun and drawn before its shape is given waits for it.
+            GameDriver.Run(() =>
+            {
+                GUIObjectView view = new GUIObjectView();
+                view.LightDiffuse = new Microsoft.Xna.Framework.Color(1.0f, 1.0f, 1.0f);
+                view.PitchOffset = 0.6f;
+                view.RotateRate = 0.4f;
+                view.OnRender(Microsoft.Xna.Framework.Vector2.Zero, new GarageGames.Torque.MathUtil.RectangleF());
+            });
         }
 
         [Fact]
@@ -90,6 +100,12 @@ namespace Minigolf.Tests
             GameDriver.Start();
             GameDriver.Run(() => GameModeInfo.GameMode = GameMode.Normal);
             GameDriver.Show(() => new SetupModeScreen());
+
+            // With the selection cleared, a move selects the first tile.
+            Menu modes = GameDriver.FocusMenu();
+            GameDriver.Run(() => typeof(Menu).GetMethod("SetButton", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(modes, new object[] { -1 }));
+            GameDriver.Push(1, 0);
+            Assert.Equal(GameMode.Normal, GameModeInfo.GameMode);
 
             GameDriver.Push(1, 0);
             Assert.Equal(GameMode.Race, GameModeInfo.GameMode);

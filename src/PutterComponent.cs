@@ -164,7 +164,7 @@ namespace NsMinigolf
             if (_putterObject == null)
                 return;
 
-            T3DSceneComponent sceneComp = (T3DSceneComponent)_putterObject.Components.FindComponent<T3DSceneComponent>();
+            T3DSceneComponent sceneComp = _putterObject.Components.FindComponent<T3DSceneComponent>();
             sceneComp.Visible = visible;
             // Position is only computed when set, so it is refreshed on showing in case the owner
             // moved while hidden.
@@ -186,7 +186,7 @@ namespace NsMinigolf
             // The offset is rotated with the putter, so it follows the player's facing. Offset (1,
             // 0, 0) with Rotation 0 lands at roughly (-1, 0, 0) from the owner.
             Vector3 loc = MatrixUtil.MatMulV(ref _putterOffset, ref rotMat);
-            T3DSceneComponent sceneComp = (T3DSceneComponent)_putterObject.Components.FindComponent<T3DSceneComponent>();
+            T3DSceneComponent sceneComp = _putterObject.Components.FindComponent<T3DSceneComponent>();
             sceneComp.Position = loc + _sceneGroup.Position;
             sceneComp.Rotation = quat;
         }

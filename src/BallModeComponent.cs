@@ -196,7 +196,7 @@ namespace NsMinigolf
                 // hands over to aiming.
                 case GolfBallMode.PositionMode:
                     {
-                        HelpfulHint hintA = GameData.HelpfulHintList[0];
+                        HelpfulHint hintA = GameData.HelpfulHintList[(int)HintReference.PositionBall];
                         if (!hintA.wasUsed && GameModeInfo.GetCurrentCourse().id == 0)
                         {
                             HelpfulHintDlg.Display(HintReference.PositionBall, this, GetType().GetMethod("OnHintDone"));
@@ -242,7 +242,7 @@ namespace NsMinigolf
                                 {
                                     GameplayPopupMessage.Instance.Dispose();
                                 }
-                                HelpfulHint hintB = GameData.HelpfulHintList[1];
+                                HelpfulHint hintB = GameData.HelpfulHintList[(int)HintReference.AimingPutting];
                                 if (!hintB.wasUsed && !GameModeInfo.IsRace() && GameModeInfo.GetCurrentCourse().id == 0)
                                 {
                                     HelpfulHintDlg.Display(HintReference.AimingPutting, this, GetType().GetMethod("OnHintDone"));
@@ -304,7 +304,7 @@ namespace NsMinigolf
 
                         if (_mode == GolfBallMode.AimMode)
                         {
-                            HelpfulHint hintA = GameData.HelpfulHintList[4];
+                            HelpfulHint hintA = GameData.HelpfulHintList[(int)HintReference.InGameOptions];
                             if (!hintA.wasUsed && !GameModeInfo.IsRace() && _inGameOptCount > 2 && GameModeInfo.GetCurrentCourse().id == 0)
                             {
                                 HelpfulHintDlg.Display(HintReference.InGameOptions, this, GetType().GetMethod("OnHintDone"));

@@ -491,8 +491,8 @@ namespace NsMinigolf
                 return;
             }
 
-            string putter = _firstTurn ? "Position the Ball" : "Your Putt";
-            GameplayPopupMessage.Display(new string[] {GameModeInfo.GetPlayerName(_ballNumber), putter}, PopupAppearance.FromLeft, 0.7f,
+            string message = _firstTurn ? "Position the Ball" : "Your Putt";
+            GameplayPopupMessage.Display(new string[] {GameModeInfo.GetPlayerName(_ballNumber), message}, PopupAppearance.FromLeft, 0.7f,
                                          PopupShow.LetterCos, 1.8f, 0.8f);
 
             GameplayScreen screen = GameManager.Instance.GameplayScreen;

@@ -249,13 +249,13 @@ namespace NsMinigolf
 			// The stored flag holds the request; the ghost shows when it is requested AND the owner
 			// is visible. ProcessTick passes the request back in, so the ghost follows its owner.
 			_visible = visible;
-			bool compUpdated = (visible && _sceneGroup.Visible);
+			bool show = (visible && _sceneGroup.Visible);
 			// Returns when the effective state is unchanged, so the ghost's scene and transform
 			// are touched only on a change.
-			if (_ghostScene.Visible == compUpdated) return;
-			_ghostScene.Visible = compUpdated;
+			if (_ghostScene.Visible == show) return;
+			_ghostScene.Visible = show;
 			// make sure we have the correct transform if we're about to show up
-			if (compUpdated) _SetTransform();
+			if (show) _SetTransform();
 		}
 
 		protected void _SetTransform()

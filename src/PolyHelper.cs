@@ -176,12 +176,12 @@ namespace NsMinigolf
                 if (Vector3.Dot(poly.Plane.Normal, collMovement) <= -0.001)
                 {
                     // First find out when the object intersects the plane
-                    double dir = poly.Plane.DotCoordinate(collStart);
+                    double height = poly.Plane.DotCoordinate(collStart);
                     // Gives the fraction along the movement where the ray meets the plane. For
                     // example, a start 2 units above the face and a movement of 4 units straight
                     // down give 2 / 4 = 0.5.
                     double bottom = -poly.Plane.DotNormal(collMovement);
-                    double distance = dir / bottom;
+                    double distance = height / bottom;
 
                     Vector3 intersection = collStart + collMovement * (float)distance;
                     // Is the intersection point in our triangle?	

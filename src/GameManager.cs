@@ -176,19 +176,19 @@ namespace NsMinigolf
 
             // Count the connected gamepads among the four XNA player indices and remember the last
             // one found.
-            int num = 0;
+            int connectedPads = 0;
             int player = -1;
             for (int i = 0; i < 4; i++)
             {
                 if (GamePad.GetState((PlayerIndex)i).IsConnected)
                 {
-                    num++;
+                    connectedPads++;
                     player = i;
                 }
             }
 
             // Only assign a control when exactly one gamepad is connected
-            if (num != 1)
+            if (connectedPads != 1)
                 player = -1;
 
             // Every player starts bound to the same pad, or to -1 (unbound) when zero or several
@@ -849,10 +849,10 @@ namespace NsMinigolf
 
         protected void _OnGotOneSafari()
         {
-            string word1 = new Random().NextDouble() < 0.5 ? "Yee Haw!" : "Got it!";
+            string popup = new Random().NextDouble() < 0.5 ? "Yee Haw!" : "Got it!";
             
             GameplayPopupMessage.Display(
-                word1,
+                popup,
                 PopupAppearance.None,
                 0f,
                 PopupShow.LetterSin,
@@ -978,7 +978,7 @@ namespace NsMinigolf
         protected void _DisplayEnterCupMessage(EnterCupEnum enterCupStatus, string enterCupText)
         {
             int index, random;
-            float delay, fY;
+            float delay, showTime;
             PopupAppearance popA;
             PopupShow popS;
 
@@ -1005,7 +1005,7 @@ namespace NsMinigolf
                     random = (new Random()).Next(sEnterCupText[index].Length);
                     // Bad messages appear at once; the others wait 0.6 s.
                     delay = enterCupStatus == EnterCupEnum.Bad ? 0.0f : 0.6f;
-                    fY = enterCupStatus == EnterCupEnum.Good ? 2.6f : 2.5f;
+                    showTime = enterCupStatus == EnterCupEnum.Good ? 2.6f : 2.5f;
 
                     if (enterCupStatus == EnterCupEnum.Good)
                         { popA = PopupAppearance.FromRight; popS = PopupShow.LetterCos; }
@@ -1017,7 +1017,7 @@ namespace NsMinigolf
                     GameplayPopupMessage.Display(
                         new string[]{ sEnterCupText[index][random], enterCupText },
                         popA, delay,
-                        popS, fY, 0.8f);
+                        popS, showTime, 0.8f);
                     break;
             }
         }

@@ -213,7 +213,7 @@ namespace NsMinigolf
                 // The cursor is read as an offset from 320,240 and then warped back there, so each
                 // tick yields only the motion since the last tick. Example: X = 335 gives 15,
                 // scaled by 0.1 to 1.5 and clamped to 1.
-                Vector2 thisMouse = new Vector2((mouseState.X - 320), (float)(Mouse.GetState().Y - 240));
+                Vector2 thisMouse = new Vector2((mouseState.X - 320), (Mouse.GetState().Y - 240));
                 Mouse.SetPosition(320, 240);
 
                 _moveHackMouse = new Vector2();

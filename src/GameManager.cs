@@ -900,7 +900,6 @@ namespace NsMinigolf
                 float dx = i * 0.5f;
                 Vector3 pos = startPointSc.Position + new Vector3(dx, -1, 0.2f);
                 T3DSceneComponent golfBallSc = obj.Components.FindComponent<T3DSceneComponent>();
-                T3DTSRenderComponent golfBallShp = obj.Components.FindComponent<T3DTSRenderComponent>();
                 golfBallSc.Position = pos;
                 
                 // Registered for cleanup so the balls are removed with the level.
@@ -1027,7 +1026,6 @@ namespace NsMinigolf
             // Clearing the id shows the event has already fired, so OnEndLevel does not try to
             // remove it.
             _sfxSched1 = -1;
-            EnterCupEnum ece  = (EnterCupEnum)((Object[])args.DataToSend)[0];
             Vector3 pos   = (Vector3)((Object[])args.DataToSend)[1];
 
             ParticleHelper.BuildEmitterNode(

@@ -620,8 +620,7 @@ namespace NsMinigolf
 			// Check for menu focus updates
 			if (IsFocusMenu())
 			{
-				InputMap currentMap = _inputMapMenu;
-				Move update = currentMap.MoveManager.Update((float)gameTime.ElapsedGameTime.TotalSeconds);
+				Move update = _inputMapMenu.MoveManager.Update((float)gameTime.ElapsedGameTime.TotalSeconds);
 
 				if (update.Sticks.Count > 0)
 				{

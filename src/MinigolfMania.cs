@@ -92,9 +92,9 @@ namespace NsMinigolf
 
 		    // Despite the field name, this is the full world-view-projection product, bound to the
 		    // shader's view_proj_matrix; XNA row-vector order means world first, projection last.
-		    Matrix worldView = srs.World.Top * renderInstance.ObjectTransform * srs.View * srs.Projection;
+		    Matrix worldViewProj = srs.World.Top * renderInstance.ObjectTransform * srs.View * srs.Projection;
 
-		    EffectManager.SetParameter(_worldViewParameter, worldView);
+		    EffectManager.SetParameter(_worldViewParameter, worldViewProj);
 		    // Throws if no texture filename was ever set, since the texture resource is only
 		    // assigned in _SetTexture.
 		    EffectManager.SetParameter(_baseTextureParameter, _baseTexture.Instance);

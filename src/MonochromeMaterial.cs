@@ -30,12 +30,12 @@ namespace NsMinigolf
         {
             base._SetupObjectParameters(renderInstance, srs);
 
-            // Despite the name, this is the full world-view-projection matrix, built by
+            // Despite the field name, this is the full world-view-projection matrix, built by
             // multiplying in row-vector order: world stack, then object, then view, then
             // projection.
-            Matrix worldView = srs.World.Top * renderInstance.ObjectTransform * srs.View * srs.Projection;
+            Matrix worldViewProj = srs.World.Top * renderInstance.ObjectTransform * srs.View * srs.Projection;
 
-            EffectManager.SetParameter(_worldViewParameter, worldView);
+            EffectManager.SetParameter(_worldViewParameter, worldViewProj);
             EffectManager.SetParameter(_textureParameter, Texture.Instance);
         }
 

@@ -206,11 +206,11 @@ namespace NsMinigolf
             float AngToRad = (float)(Math.PI / 180.0f);
             // Node X is applied as pitch, Y as yaw and Z as roll. Each is negated and converted
             // from degrees, then combined roll, X, Y in that order.
-            Quaternion yawQ = Quaternion.CreateFromYawPitchRoll(0.0f,  -nextRot.X * AngToRad, 0.0f);
-            Quaternion pitchQ = Quaternion.CreateFromYawPitchRoll(-nextRot.Y * AngToRad, 0.0f,0.0f);
-            Quaternion rotQ = Quaternion.CreateFromYawPitchRoll(0.0f, 0.0f, -nextRot.Z * AngToRad);
+            Quaternion pitchQ = Quaternion.CreateFromYawPitchRoll(0.0f,  -nextRot.X * AngToRad, 0.0f);
+            Quaternion yawQ = Quaternion.CreateFromYawPitchRoll(-nextRot.Y * AngToRad, 0.0f,0.0f);
+            Quaternion rollQ = Quaternion.CreateFromYawPitchRoll(0.0f, 0.0f, -nextRot.Z * AngToRad);
 
-            _nextRotation = Quaternion.Concatenate(Quaternion.Concatenate(rotQ, yawQ), pitchQ);
+            _nextRotation = Quaternion.Concatenate(Quaternion.Concatenate(rollQ, pitchQ), yawQ);
             _nextPosition = nextPos;
 
             if (!_paused)

@@ -162,8 +162,8 @@ namespace NsMinigolf
             {
                 // Materials are looked up by the shape's file path, a backslash, then the material
                 // name.
-                string fm = render.Shape.FilePath + "\\" + render.Shape.MaterialList[i].Name;
-                RenderMaterial mtl = MaterialManager.Lookup(fm);
+                string materialName = render.Shape.FilePath + "\\" + render.Shape.MaterialList[i].Name;
+                RenderMaterial mtl = MaterialManager.Lookup(materialName);
 
                 if (null != mtl &&
                     mtl is SimpleMaterial)

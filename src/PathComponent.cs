@@ -664,16 +664,16 @@ namespace NsMinigolf
 
             // determine our section and partial distance
             int section = 0;
-            float temp = 0;
+            float sectionStart = 0;
             // Walks through the sections until the accumulated shares reach percent; afterwards
-            // temp holds the start of the section.
-            while (section < _nodeList.Count - 1 && temp + _nodeList[section].distance < percent )
+            // sectionStart holds the start of the section.
+            while (section < _nodeList.Count - 1 && sectionStart + _nodeList[section].distance < percent )
             {
-                temp += _nodeList[section].distance;
+                sectionStart += _nodeList[section].distance;
                 section++;
             }
 
-            double distance = percent - temp;
+            double distance = percent - sectionStart;
 
             // At an exact boundary the position is taken as the end of the previous section
             // instead of the start of the next one.

@@ -79,8 +79,8 @@ namespace NsMinigolf
         public override void CopyTo(TorqueComponent dstComponent_)
         {
             base.CopyTo(dstComponent_);
-            PowerUpComponent spc = (PowerUpComponent)(dstComponent_);
-            spc.SceneGroupName = this.SceneGroupName;
+            PowerUpComponent dstComponent = (PowerUpComponent)(dstComponent_);
+            dstComponent.SceneGroupName = this.SceneGroupName;
         }
 
         // Tick Simulation ------------------------------------------------
@@ -203,15 +203,15 @@ namespace NsMinigolf
                 new Vector3(0.0f, 0.0f, 0.0f));
 
             // Build an Emitter and save a reference to it
-            TorqueObject obj = ParticleHelper.BuildEmitterNode(
+            TorqueObject emitterNode = ParticleHelper.BuildEmitterNode(
                 _physComponent.Position,
                 Quaternion.Identity,
                 ParticleHelper.CreatePowerUps(type)
                 );
             // These lookups give the slot the scene and effect that ProcessTick moves and tests
             // each tick.
-            T3DSceneComponent scene = obj.Components.FindComponent<T3DSceneComponent>();
-            T3DParticleEffectComponent effect = obj.Components.FindComponent<T3DParticleEffectComponent>();
+            T3DSceneComponent scene = emitterNode.Components.FindComponent<T3DSceneComponent>();
+            T3DParticleEffectComponent effect = emitterNode.Components.FindComponent<T3DParticleEffectComponent>();
             // This replaces any earlier instance in the slot, including one whose effect is still
             // playing.
             _powerUpList[(int)type] = new PowerUpInstance(type, scene, effect);

@@ -104,11 +104,11 @@ namespace NsMinigolf
             _effectCone = new TorqueObject();
             _effectCone.Name = "Cone_" + _sceneGroup.Name;
 
-            T3DSceneComponent iscript = new T3DSceneComponent();
-            iscript.SceneGroup = "Cone_" + _sceneGroup.Name;
-            iscript.Position = _sceneGroup.Position;
-            iscript.Visible = true;
-            _effectCone.Components.AddComponent(iscript);
+            T3DSceneComponent coneScene = new T3DSceneComponent();
+            coneScene.SceneGroup = "Cone_" + _sceneGroup.Name;
+            coneScene.Position = _sceneGroup.Position;
+            coneScene.Visible = true;
+            _effectCone.Components.AddComponent(coneScene);
 
             T3DTSRenderComponent tsrc = new T3DTSRenderComponent();
             tsrc.ShapeName = "data\\shapes\\holo\\holoboostcone.dts";
@@ -141,10 +141,10 @@ namespace NsMinigolf
         /// <summary>
         ///  Angle Utilities
         /// </summary>
-        protected float _CalculateAngle(float deltaTime, float start, float end, float speed, ref float progress)
+        protected float _CalculateAngle(float deltaTime, float start, float end, float sweepTime, ref float progress)
         {
             // A time of zero means no sweep, so the angle stays at start.
-            if (speed == 0)
+            if (sweepTime == 0)
             {
                 return start;
             }
@@ -155,7 +155,7 @@ namespace NsMinigolf
             // The sign of progress holds the sweep direction; at zero it goes negative, measured
             // from end.
             float direction = progress > 0 ? 1 : -1;
-            progress += direction * deltaTime / speed;
+            progress += direction * deltaTime / sweepTime;
             // If start != end and progress has gone too far
             if (start != end && Math.Abs(progress) > 1)
             {

@@ -844,33 +844,33 @@ namespace NsMinigolf
 				}
 
 				// make an fx shape
-				TorqueObject newArrow = new TorqueObject();
-				newArrow.Name = "SpFxShape_"+_sceneGroupName;
+				TorqueObject newShape = new TorqueObject();
+				newShape.Name = "SpFxShape_"+_sceneGroupName;
 
 				// create the scene communicator
 				T3DSceneComponent tsscene = new T3DSceneComponent();
 
 				// this new object gets its own scene group named after the object
-				tsscene.SceneGroup = newArrow.Name;
+				tsscene.SceneGroup = newShape.Name;
 				// start with the ball's position
 				tsscene.Position = _physComponent.Position;
 				// add the component to 
-				newArrow.Components.AddComponent(tsscene);
+				newShape.Components.AddComponent(tsscene);
 
 				//Create the T3DTSRenderComponent and add it to the new object
 				T3DTSRenderComponent tsRender = new T3DTSRenderComponent();
 
 				// this new object is a member of the same scene group as the scene component we previously fetched
-				tsRender.SceneGroupName = newArrow.Name;
+				tsRender.SceneGroupName = newShape.Name;
 				// specify the shape
 				tsRender.ShapeName = spData.FxShape;
 				// add the component
-				newArrow.Components.AddComponent(tsRender);
+				newShape.Components.AddComponent(tsRender);
 
 				// register this object
-				if(Game.Instance.RegisterCleanup(newArrow))
+				if(Game.Instance.RegisterCleanup(newShape))
 				{
-					_superPowerShape = newArrow;
+					_superPowerShape = newShape;
 					_spShapeScene = tsscene;
 				}
 			}
@@ -1108,11 +1108,11 @@ namespace NsMinigolf
 		protected void _DoImmediateStop()
 		{
 			// trigger the superstop power-up
-			PowerUpComponent skinComponent;
-			skinComponent = base.Owner.Components.FindComponent<PowerUpComponent>();
+			PowerUpComponent powerUpComponent;
+			powerUpComponent = base.Owner.Components.FindComponent<PowerUpComponent>();
 			// The power-up component does the stop itself; this works only because the power fires
 			// immediately.
-			skinComponent.Trigger(PowerUpType.SuperStop,null);
+			powerUpComponent.Trigger(PowerUpType.SuperStop,null);
     }
 		#endregion
 	}

@@ -233,12 +233,12 @@ namespace NsMinigolf
 			// must stay in step.
 			for (int i = 0; i < GameManager.Instance.GolfBallSceneList.Count; i++)
 			{
-				T3DSceneComponent victimCast = GameManager.Instance.GolfBallSceneList[i];
+				T3DSceneComponent ballScene = GameManager.Instance.GolfBallSceneList[i];
 				TorqueObject ball = GameManager.Instance.GolfBallList[i];
 				bool wasContained = (_contained.IndexOf(ball) >= 0);
 				Box3F newBox = new Box3F(
-					victimCast.ObjectBox.Min + victimCast.Position,
-					victimCast.ObjectBox.Max + victimCast.Position);
+					ballScene.ObjectBox.Min + ballScene.Position,
+					ballScene.ObjectBox.Max + ballScene.Position);
 				if (i >= _ballOldBox.Count)
 					_ballOldBox.Add(newBox);
 				Box3F oldBox = _ballOldBox[i];

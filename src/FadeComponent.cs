@@ -133,7 +133,7 @@ namespace NsMinigolf
                 // objects fade as the camera moves away.
                 float range = _fadeInDistance - _fadeOutDistance;
                 float relativeDist = dist - _fadeOutDistance;
-                opacity = (float)(Math.Max(0, Math.Min(1, relativeDist / range)));
+                opacity = Math.Max(0, Math.Min(1, relativeDist / range));
             }
 
             foreach (SimpleMaterial material in _materialList)

@@ -487,10 +487,10 @@ namespace NsMinigolf
             {
                 //Do catmull spline here
 
-                StandardPathNode node_1 = (StandardPathNode)_nodeList[(curNode + _nodeList.Count - 1) % _nodeList.Count];
+                StandardPathNode node_1 = _nodeList[(curNode + _nodeList.Count - 1) % _nodeList.Count];
                 // Spline neighbours wrap around the list, even on non-looping paths. The curve at
                 // each end is therefore shaped by nodes at the other end.
-                StandardPathNode node2 = (StandardPathNode)_nodeList[(curNode + 2) % _nodeList.Count];
+                StandardPathNode node2 = _nodeList[(curNode + 2) % _nodeList.Count];
                 Vector3 p0 = node_1.position;
                 Vector3 p1 = node0.position;
                 Vector3 p2 = node1.position;

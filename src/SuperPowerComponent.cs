@@ -709,7 +709,7 @@ namespace NsMinigolf
 		{
 			if( _superPowerEmitterNode != null )
 			{
-				Matrix dirMat; Quaternion dirQuat;
+				Matrix dirMat;
 				// With two emitter nodes they sit on opposite sides of the ball; sideOf flips sign
 				// each pass.
 				Vector3 sideOf = _spNodeScene.Length>1?_sideDirection:new Vector3(0,0,0);
@@ -748,8 +748,7 @@ namespace NsMinigolf
 							dirMat.Right = spinAxis;
 							dirMat.Backward = P;
 							dirMat.Up = U;
-							dirQuat = Quaternion.CreateFromRotationMatrix(dirMat);
-							scene.Rotation = dirQuat;
+							scene.Rotation = Quaternion.CreateFromRotationMatrix(dirMat);
 							// Adds the rotating up direction so spin particles leave the ball
 							// sideways from its motion.
 							ioBallVelocity += U;

@@ -73,7 +73,7 @@ namespace NsMinigolf
         protected SpherePhysicsComponent _physComponent;
 
         // The current Power Up
-        protected PowerUpInstance[] _powerUpList = new PowerUpInstance[4];
+        protected PowerUpInstance[] _powerUpList = new PowerUpInstance[(int)PowerUpType.Count];
 
         // Handle Component Copy Interface
         public override void CopyTo(TorqueComponent dstComponent_)
@@ -87,7 +87,7 @@ namespace NsMinigolf
         public void ProcessTick(Move move, float timeStep)
         {
             // Go through all of the powers, updating them.
-            for (int ndx = 0; ndx < 4; ndx++)
+            for (int ndx = 0; ndx < (int)PowerUpType.Count; ndx++)
             {
                 if (_powerUpList[ndx] != null)
                 {

@@ -454,7 +454,7 @@ namespace NsMinigolf
 		{
 			// Only the first surface-changing powers (enum values up to 4) alter the contact;
 			// every other power leaves the surface untouched.
-			if ( !_active || (int)_superPower > 4)
+			if ( !_active || _superPower > SuperPower.NoBounce)
 				return;
 
 			PhysicalSurfaceDefinition oldSurface = contact.Physics;
@@ -536,7 +536,7 @@ namespace NsMinigolf
 			_sceneGroup = SceneInterface.Wrap;
 
 			// arrows are only on arrow based superpowers
-			if( (int)_superPower >= 9 && (int)_superPower <= 32 )
+			if( _superPower >= SuperPower.NudgeLeft && _superPower <= SuperPower.ExplosiveRightspin )
 			{
 				// make an arrow
 				TorqueObject newArrow = new TorqueObject();
@@ -896,7 +896,7 @@ namespace NsMinigolf
 					TorqueObject fxEffect = ParticleHelper.BuildEmitterNode(_physComponent.Position,shapeDir,spEmitters);
 
 					// special twin emitter handling
-					if( (int)_superPower >= 23 && (int)_superPower <= 32 )
+					if( _superPower >= SuperPower.SuperBackspin && _superPower <= SuperPower.ExplosiveRightspin )
 					{
 						T3DParticleEmitter[] spDualEmitters = ParticleHelper.CreateSuperPowerEffects(_superPower);
 						TorqueObject fxEffect2 = ParticleHelper.BuildEmitterNode(_physComponent.Position,shapeDir,spDualEmitters);

@@ -22,92 +22,92 @@ namespace NsMinigolf
 			GUIStyle defaultStyle = new GUIStyle();
 			defaultStyle.Focusable = false;
 
-			GUIBitmapStyle bitmapStyle1 = new GUIBitmapStyle();
-			bitmapStyle1.SizeToBitmap = true;
+			GUIBitmapStyle bitmapStyle = new GUIBitmapStyle();
+			bitmapStyle.SizeToBitmap = true;
 
-			GUIButtonStyle button2style = new GUIButtonStyle();
-			button2style.FontType = "data\\fonts\\Engravers MT 20";
-			button2style.TextColor[CustomColor.ColorBase] = new Graph.Color(255, 250, 200);
-			button2style.Alignment = GarageGames.Torque.GUI.TextAlignment.JustifyCenter;
+			GUIButtonStyle buttonStyle = new GUIButtonStyle();
+			buttonStyle.FontType = "data\\fonts\\Engravers MT 20";
+			buttonStyle.TextColor[CustomColor.ColorBase] = new Graph.Color(255, 250, 200);
+			buttonStyle.Alignment = GarageGames.Torque.GUI.TextAlignment.JustifyCenter;
 
-			GUIBitmap guibitmap3 = new GUIBitmap();
-			guibitmap3.Style = new GUIBitmapStyle();
-			guibitmap3.Bitmap = "data\\ui\\backdrop";
-			guibitmap3.Visible = true;
-			guibitmap3.Size = new Vector2(800f, 600f);
-			guibitmap3.HorizSizing = HorizSizing.Width;
-			guibitmap3.VertSizing = VertSizing.Height;
+			GUIBitmap backdrop = new GUIBitmap();
+			backdrop.Style = new GUIBitmapStyle();
+			backdrop.Bitmap = "data\\ui\\backdrop";
+			backdrop.Visible = true;
+			backdrop.Size = new Vector2(800f, 600f);
+			backdrop.HorizSizing = HorizSizing.Width;
+			backdrop.VertSizing = VertSizing.Height;
 
-			GUIBitmap guibitmap4 = new GUIBitmap();
-			guibitmap4.Style = bitmapStyle1;
-			guibitmap4.Bitmap = "data\\ui\\panel-half-half";
-			guibitmap4.Visible = true;
+			GUIBitmap panel = new GUIBitmap();
+			panel.Style = bitmapStyle;
+			panel.Bitmap = "data\\ui\\panel-half-half";
+			panel.Visible = true;
 			// 239 + 323 + 238 = 800 and 145 + 310 + 145 = 600, so the panel starts centred on an
 			// 800x600 layout before Center sizing keeps it there.
-			guibitmap4.Position = new Vector2(239f, 145f);
-			guibitmap4.Size = new Vector2(323f, 310f);
-			guibitmap4.HorizSizing = HorizSizing.Center;
-			guibitmap4.VertSizing = VertSizing.Center;
-			guibitmap4.Folder = guibitmap3;
+			panel.Position = new Vector2(239f, 145f);
+			panel.Size = new Vector2(323f, 310f);
+			panel.HorizSizing = HorizSizing.Center;
+			panel.VertSizing = VertSizing.Center;
+			panel.Folder = backdrop;
 
-			GUITextShadow guitext5 = new GUITextShadow();
-			guitext5.Style = UIHelper.CreateTextStyle("Joint by Pizzadude", 32, new Graph.Color(224, 192, 0), GarageGames.Torque.GUI.TextAlignment.JustifyCenter);
-			guitext5.ShadowColor = new Graph.Color(0, 0, 0, 96);
-			guitext5.Visible = true;
-			guitext5.Text = "Quit Minigolf";
-			guitext5.Position = new Vector2(0f, 45f);
-			guitext5.Size = new Vector2(323f, 40f);
-			guitext5.Folder = guibitmap4;
+			GUITextShadow titleText = new GUITextShadow();
+			titleText.Style = UIHelper.CreateTextStyle("Joint by Pizzadude", 32, new Graph.Color(224, 192, 0), GarageGames.Torque.GUI.TextAlignment.JustifyCenter);
+			titleText.ShadowColor = new Graph.Color(0, 0, 0, 96);
+			titleText.Visible = true;
+			titleText.Text = "Quit Minigolf";
+			titleText.Position = new Vector2(0f, 45f);
+			titleText.Size = new Vector2(323f, 40f);
+			titleText.Folder = panel;
 
-			GUIMLText guiml6 = new GUIMLText();
-			guiml6.Style = UIHelper.CreateMLTextStyle("Arial Bold", 28, new Graph.Color(59, 55, 12), GarageGames.Torque.GUI.TextAlignment.JustifyCenter);
-			guiml6.Visible = true;
-			guiml6.Text = "Are you sure you want\nto quit Minigolf Mania?";
-			guiml6.Position = new Vector2(10f, 104f);
-			guiml6.Size = new Vector2(303f, 120f);
-			guiml6.Folder = guibitmap4;
+			GUIMLText messageText = new GUIMLText();
+			messageText.Style = UIHelper.CreateMLTextStyle("Arial Bold", 28, new Graph.Color(59, 55, 12), GarageGames.Torque.GUI.TextAlignment.JustifyCenter);
+			messageText.Visible = true;
+			messageText.Text = "Are you sure you want\nto quit Minigolf Mania?";
+			messageText.Position = new Vector2(10f, 104f);
+			messageText.Size = new Vector2(303f, 120f);
+			messageText.Folder = panel;
 
-			GUIButton guibutton7 = new GUIButton();
-			guibutton7.Style = button2style;
-			guibutton7.Visible = true;
-			guibutton7.ButtonText = "Quit";
-			guibutton7.Position = new Vector2(4f, 275f);
-			guibutton7.Size = new Vector2(120f, 30f);
-			guibutton7.Folder = guibitmap4;
+			GUIButton quitButton = new GUIButton();
+			quitButton.Style = buttonStyle;
+			quitButton.Visible = true;
+			quitButton.ButtonText = "Quit";
+			quitButton.Position = new Vector2(4f, 275f);
+			quitButton.Size = new Vector2(120f, 30f);
+			quitButton.Folder = panel;
 
-			GUIBitmap guibitmap8 = new GUIBitmap();
-			guibitmap8.Style = bitmapStyle1;
-			guibitmap8.Bitmap = "data\\ui\\hiliteRed";
+			GUIBitmap quitHighlight = new GUIBitmap();
+			quitHighlight.Style = bitmapStyle;
+			quitHighlight.Bitmap = "data\\ui\\hiliteRed";
 			// Hidden until the menu highlights it.
-			guibitmap8.Visible = false;
-			guibitmap8.Position = new Vector2(4f, 275f);
-			guibitmap8.Size = new Vector2(120f, 30f);
-			guibitmap8.Folder = guibitmap4;
+			quitHighlight.Visible = false;
+			quitHighlight.Position = new Vector2(4f, 275f);
+			quitHighlight.Size = new Vector2(120f, 30f);
+			quitHighlight.Folder = panel;
 
-			GUIButton guibutton9 = new GUIButton();
-			guibutton9.Style = button2style;
-			guibutton9.Visible = true;
-			guibutton9.ButtonText = "Continue";
-			guibutton9.Position = new Vector2(200f, 275f);
-			guibutton9.Size = new Vector2(120f, 30f);
-			guibutton9.Folder = guibitmap4;
+			GUIButton continueButton = new GUIButton();
+			continueButton.Style = buttonStyle;
+			continueButton.Visible = true;
+			continueButton.ButtonText = "Continue";
+			continueButton.Position = new Vector2(200f, 275f);
+			continueButton.Size = new Vector2(120f, 30f);
+			continueButton.Folder = panel;
 
-			GUIBitmap guibitmap10 = new GUIBitmap();
-			guibitmap10.Style = bitmapStyle1;
-			guibitmap10.Bitmap = "data\\ui\\hiliteRed";
-			guibitmap10.Visible = false;
-			guibitmap10.Position = new Vector2(200f, 275f);
-			guibitmap10.Size = new Vector2(120f, 30f);
-			guibitmap10.Folder = guibitmap4;
+			GUIBitmap continueHighlight = new GUIBitmap();
+			continueHighlight.Style = bitmapStyle;
+			continueHighlight.Bitmap = "data\\ui\\hiliteRed";
+			continueHighlight.Visible = false;
+			continueHighlight.Position = new Vector2(200f, 275f);
+			continueHighlight.Size = new Vector2(120f, 30f);
+			continueHighlight.Folder = panel;
 			// The backdrop is attached to the root last and resized to it; with Width/Height
 			// sizing it then stretches from the 800x600 layout to the real screen.
-			guibitmap3.Folder = _root;
-			guibitmap3.Size = _root.Size;
+			backdrop.Folder = _root;
+			backdrop.Size = _root.Size;
 
 			// Highlight bitmaps, not the buttons, are registered as menu entries; each highlight
 			// sits at the same position and size as its button so it overlays it when selected.
-			AddButton(new MenuButton(guibitmap8, this.GetType().GetMethod("OnExit"), null));
-			AddButton(new MenuButton(guibitmap10, this.GetType().GetMethod("OnContinue"), null));
+			AddButton(new MenuButton(quitHighlight, this.GetType().GetMethod("OnExit"), null));
+			AddButton(new MenuButton(continueHighlight, this.GetType().GetMethod("OnContinue"), null));
 
 			ToggleMenu();
 		}

@@ -502,9 +502,9 @@ namespace NsMinigolf
                     bool ishilite = (i+1 == GameModeInfo.PlayerCount);
                     // True while the cursor is in the count list; the number highlight then stays
                     // hidden because the red frame of the selected button already marks it.
-                    bool player = (GetButtonNumber() < _mbMode[0]);
+                    bool inCountList = (GetButtonNumber() < _mbMode[0]);
                     _numPlayersSel[i].Visible = 
-                        ishilite && !player;
+                        ishilite && !inCountList;
                     
                     // Each player is compared only with earlier ones, so on a duplicate the later
                     // player gives up the ball and the earlier one keeps it.

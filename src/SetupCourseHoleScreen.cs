@@ -381,9 +381,9 @@ namespace NsMinigolf
 			{
 				// From the course name, back goes to the hole picker only in single play.
 				// Otherwise it goes to the chosen mode's button.
-				bool front = (GameModeInfo.CourseMode == CourseMode.Single);
+				bool singlePlay = (GameModeInfo.CourseMode == CourseMode.Single);
 				if (GetButtonNumber() == _mbHoleSel ||
-					(GetButtonNumber() == _mbCourseSel && front == false))
+					(GetButtonNumber() == _mbCourseSel && singlePlay == false))
 				{
 					SetButton(_mbSetting[(int)GameModeInfo.CourseMode]);
 				}

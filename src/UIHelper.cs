@@ -20,7 +20,7 @@ namespace NsMinigolf
         public static void SetText(this GUIMLText guiText, string text)
         {
 
-            SpriteFont font = ((guiText.Style as GUIMLTextStyle) as GUITextStyle).Font.Instance;
+            SpriteFont font = (guiText.Style as GUIMLTextStyle).Font.Instance;
 
             float controlWidth = guiText.Size.X;
  

@@ -533,8 +533,8 @@ namespace NsMinigolf
         protected void _updateInUseTable()
         {
             // 42 entries give 3 pages of 14, matching the index range of _getBallIndex.
-            _ballInUseTable = new bool[42];
-            for (int i = 0; i < 42; i++)
+            _ballInUseTable = new bool[GameData.BallSkinCount];
+            for (int i = 0; i < GameData.BallSkinCount; i++)
                 _ballInUseTable[i] = false;
 
             for (int i = 0; i < GameModeInfo.PlayerCount; i++)

@@ -522,7 +522,7 @@ namespace NsMinigolf
             {
                 // Entry 3 of the hint list is checked so the locked-ball hint is shown only while
                 // it has not been used.
-                HelpfulHint hint = GameData.HelpfulHintList[3];
+                HelpfulHint hint = GameData.HelpfulHintList[(int)HintReference.Locked];
                 if (!hint.wasUsed)
                 {
                     HelpfulHintDlg.Display(HintReference.Locked, null, null);

@@ -58,23 +58,23 @@ namespace NsMinigolf
             // Sets up the text for the ball/number labels
             GUITextStyle ballLabel = new GUITextStyle();
             ballLabel.FontType = "data\\fonts\\Tahoma Bold 20";
-            ballLabel.TextColor[CustomColor.ONE] = new Color((byte)206, 
+            ballLabel.TextColor[CustomColor.ColorBase] = new Color((byte)206, 
                 (byte)211, (byte)111);
-            ballLabel.Alignment = TextAlignment.CENTER;
+            ballLabel.Alignment = TextAlignment.JustifyCenter;
             ballLabel.SizeToText = false;
 
             // Sets up the text for the player labels
             GUITextStyle buttLabel = new GUITextStyle();
             buttLabel.FontType = "data\\fonts\\FG Klara 32";
-            buttLabel.TextColor[CustomColor.ONE] = new Color((byte)255, 
+            buttLabel.TextColor[CustomColor.ColorBase] = new Color((byte)255, 
                 (byte)250, (byte)200);
             buttLabel.SizeToText = false;
             
             GUIButtonStyle buttonSty = new GUIButtonStyle();
             buttonSty.FontType = "data\\fonts\\Engravers MT 18";
-            buttonSty.TextColor[CustomColor.ONE] = new Color((byte)255, 
+            buttonSty.TextColor[CustomColor.ColorBase] = new Color((byte)255, 
                 (byte)250, (byte)200);
-            buttonSty.Alignment = TextAlignment.CENTER;
+            buttonSty.Alignment = TextAlignment.JustifyCenter;
 
             // stuff that goes into the root element
 
@@ -83,8 +83,8 @@ namespace NsMinigolf
             rootBG.Bitmap = "data\\ui\\backdrop";
             rootBG.Visible = true;
             rootBG.Size = new Vector2(800, 600);
-            rootBG.HorizSizing = HorizSizing.SCALE;
-            rootBG.VertSizing = VertSizing.SCALE;
+            rootBG.HorizSizing = HorizSizing.Relative;
+            rootBG.VertSizing = VertSizing.Relative;
 
             // stuff that goes into backPanel
 
@@ -94,8 +94,8 @@ namespace NsMinigolf
             backPanel.Bitmap = "data\\ui\\panel-full";
             backPanel.Visible = true;
             backPanel.Size = new Vector2(560, 420);
-            backPanel.HorizSizing = HorizSizing.CENTER;
-            backPanel.VertSizing = VertSizing.CENTER;
+            backPanel.HorizSizing = HorizSizing.Center;
+            backPanel.VertSizing = VertSizing.Center;
             backPanel.Folder = rootBG;
 
     

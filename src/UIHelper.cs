@@ -119,8 +119,8 @@ namespace NsMinigolf
             GUITextStyle style = new GUITextStyle();
             style.FontType = "data\\fonts\\" + name + " " + size;
             
-            style.TextColor[CustomColor.Text] = color.HasValue? color.Value : new Color(0,0,0);
-            style.Alignment = align.HasValue ? align.Value : TextAlignment.Left;
+            style.TextColor[CustomColor.ColorBase] = color.HasValue? color.Value : new Color(0,0,0);
+            style.Alignment = align.HasValue ? align.Value : TextAlignment.JustifyLeft;
             style.SizeToText = false;
 
             return style;
@@ -131,8 +131,8 @@ namespace NsMinigolf
             GUIMLTextStyle style = new GUIMLTextStyle();
             style.FontType = "data\\fonts\\" + name + " " + size;
 
-            style.TextColor[CustomColor.Text] = color.HasValue ? color.Value : new Color(0, 0, 0);
-            style.Alignment = align.HasValue ? align.Value : TextAlignment.Left;
+            style.TextColor[CustomColor.ColorBase] = color.HasValue ? color.Value : new Color(0, 0, 0);
+            style.Alignment = align.HasValue ? align.Value : TextAlignment.JustifyLeft;
             style.SizeToText = false;
 
             return style;

@@ -75,7 +75,7 @@ namespace NsMinigolf
                 // recurse.
                 if (_isShadow && Style != null)
                 {
-                    (Style as GUITextStyle).TextColor[CustomColor.Base] = value;
+                    (Style as GUITextStyle).TextColor[CustomColor.ColorBase] = value;
                 }
                 else if (!_isShadow)
                 {
@@ -171,7 +171,7 @@ namespace NsMinigolf
             newTextStyle.IsOpaque = textStyle.IsOpaque;
             newTextStyle.Material = textStyle.Material;
             newTextStyle.SizeToText = textStyle.SizeToText;
-            newTextStyle.TextColor[CustomColor.Base] = _shadowColor;
+            newTextStyle.TextColor[CustomColor.ColorBase] = _shadowColor;
 
 
             // Styling the shadow half also styles the foreground half.

@@ -46,12 +46,12 @@ namespace NsMinigolf
 
             GUITextStyle text1 = new GUITextStyle();
             text1.FontType = "data\\fonts\\Joint by Pizzadude 40";
-            text1.TextColor[CustomColor.Text] = new Color(255, 255, 0);
+            text1.TextColor[CustomColor.ColorBase] = new Color(255, 255, 0);
             text1.SizeToText = false;
 
             GUITextStyle text2 = new GUITextStyle();
             text2.FontType = "data\\fonts\\Arial Bold 40";
-            text2.TextColor[CustomColor.Text] = new Color(255, 255, 0);
+            text2.TextColor[CustomColor.ColorBase] = new Color(255, 255, 0);
             text2.SizeToText = false;
 
             // create gui control and add it to the screen

@@ -43,7 +43,7 @@ namespace NsMinigolf
                 FontType = "data\\fonts\\Engravers MT 20",
                 Alignment = TextAlignment.Center
             };
-            buttonStyle.TextColor[CustomColor.DEFAULT] = new Color(255, 250, 200);
+            buttonStyle.TextColor[CustomColor.ColorBase] = new Color(255, 250, 200);
 
             GUIBitmap imageBackdrop = new GUIBitmap() { Style = new GUIBitmapStyle(), Bitmap = "data\\ui\\backdrop", Visible = true, Size = new Vector2(800, 600), HorizSizing=HorizSizing.Relative, VertSizing=VertSizing.Relative };
 
@@ -392,7 +392,7 @@ namespace NsMinigolf
                         }
 
                         ((GUITextStyle)_playerScoreCardScore[i][j].Style).FontType = fPlayerFontType;
-                        ((GUITextStyle)_playerScoreCardScore[i][j].Style).TextColor[CustomColor.DEFAULT] = playerColor;
+                        ((GUITextStyle)_playerScoreCardScore[i][j].Style).TextColor[CustomColor.ColorBase] = playerColor;
                         _playerScoreCardScore[i][j].Text = GameModeInfo.FormatScore(holeScore, false);
                     }
                 }
@@ -412,7 +412,7 @@ namespace NsMinigolf
                     }
 
                     ((GUITextStyle)_playerScoreCardTotal[i].Style).FontType = fPlayerFontType;
-                    ((GUITextStyle)_playerScoreCardTotal[i].Style).TextColor[CustomColor.DEFAULT] = playerColor;
+                    ((GUITextStyle)_playerScoreCardTotal[i].Style).TextColor[CustomColor.ColorBase] = playerColor;
                     _playerScoreCardTotal[i].Text = GameModeInfo.FormatScore(IsTotal, false);
                     _playerScoreCardTotal[i].Position = new Vector2(_playerScoreCardTotal[i].Position.X, (i * 30) + ((isSafari) ? (113) : (110)));
                 }
@@ -569,17 +569,17 @@ namespace NsMinigolf
                     // Exactly par reads "Even" in the neutral colour instead of a number.
                     if (parOver == 0)
                     {
-                        ((GUITextStyle)_playerScorePar[i].Style).TextColor[CustomColor.DEFAULT] = colorOverPar;
+                        ((GUITextStyle)_playerScorePar[i].Style).TextColor[CustomColor.ColorBase] = colorOverPar;
                         _playerScorePar[i].Text = "Even";
                     }
                     else if (parOver > 0)
                     {
-                        ((GUITextStyle)_playerScorePar[i].Style).TextColor[CustomColor.DEFAULT] = colorOverPar0;
+                        ((GUITextStyle)_playerScorePar[i].Style).TextColor[CustomColor.ColorBase] = colorOverPar0;
                         _playerScorePar[i].Text = GameModeInfo.FormatScore(parOver, false) + " Over";
                     }
                     else
                     {
-                        ((GUITextStyle)_playerScorePar[i].Style).TextColor[CustomColor.DEFAULT] = colorUnderPar;
+                        ((GUITextStyle)_playerScorePar[i].Style).TextColor[CustomColor.ColorBase] = colorUnderPar;
                         // The sign is flipped so the number reads as a positive count before
                         // "Under". A value of -3 shows as "3 Under".
                         _playerScorePar[i].Text = GameModeInfo.FormatScore(-parOver, false) + " Under";

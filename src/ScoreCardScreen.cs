@@ -125,7 +125,7 @@ namespace NsMinigolf
             GUIText textFrontNineHeader = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 28, new Color(224, 192, 0), TextAlignment.Center), Visible = true, Text = "Front", Position = new Vector2(150, -2), Size = new Vector2(64, 28), Folder = combinedCardContainer };
             _textFrontValue = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 20, new Color(206, 211, 111), TextAlignment.Center), Visible = true, Text = "+2", Position = new Vector2(150, 28), Size = new Vector2(64, 28), Folder = combinedCardContainer };
 
-            GUIText textHoleNineHeader = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 28, new Color(224, 192, 0), TextAlignment.Center), Visible = true, Text = "Back", Position = new Vector2(230, -2), Size = new Vector2(64, 28), Folder = combinedCardContainer };
+            GUIText textBackNineHeader = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 28, new Color(224, 192, 0), TextAlignment.Center), Visible = true, Text = "Back", Position = new Vector2(230, -2), Size = new Vector2(64, 28), Folder = combinedCardContainer };
             _textBackValue = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 20, new Color(206, 211, 111), TextAlignment.Center), Visible = true, Text = "+2", Position = new Vector2(230, 28), Size = new Vector2(64, 28), Folder = combinedCardContainer };
 
             GUIText textCombinedHeader = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 28, new Color(224, 192, 0), TextAlignment.Center), Visible = true, Text = "Total", Position = new Vector2(310, -2), Size = new Vector2(64, 28), Folder = combinedCardContainer };
@@ -139,7 +139,7 @@ namespace NsMinigolf
             textStatsParHeader.Position = new Vector2(386, 4);
             textStatsParHeader.Size = new Vector2(64, 28);
             textStatsParHeader.Folder = combinedCardContainer;
-            GUIText textStatsBackCard = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 22, new Color(224, 192, 0), TextAlignment.Center), Visible = true, Text = "Result", Position = new Vector2(386, 24), Size = new Vector2(64, 28), Folder = combinedCardContainer };
+            GUIText textStatsResultHeader = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 22, new Color(224, 192, 0), TextAlignment.Center), Visible = true, Text = "Result", Position = new Vector2(386, 24), Size = new Vector2(64, 28), Folder = combinedCardContainer };
 
 
             _playerTotalName = new GUIText[4];
@@ -239,24 +239,24 @@ namespace NsMinigolf
         protected void _updateAuxiliaryElements()
         {
             //Update the Next/Main Menu buttons
-            bool lastHole = !GameModeInfo.IsLastHole(GameModeInfo.HoleIndex);
-            // The flag is true when the current hole is not the last one, despite its name. So
-            // Next shows mid-round and Main Menu only on the last hole.
-            if (lastHole && GetButtonNumber() == _mbMainMenu)
+            bool notLastHole = !GameModeInfo.IsLastHole(GameModeInfo.HoleIndex);
+            // The flag is true when the current hole is not the last one. So Next shows
+            // mid-round and Main Menu only on the last hole.
+            if (notLastHole && GetButtonNumber() == _mbMainMenu)
             {
                 // If the highlight sits on a button that is about to be disabled, it moves to the
                 // other one first, so focus never rests on a hidden button.
                 SetButton(_mbNext);
             }
-            else if (!lastHole && GetButtonNumber() == _mbNext)
+            else if (!notLastHole && GetButtonNumber() == _mbNext)
             {
                 SetButton(_mbMainMenu);
             }
 
-            _buttonMainMenu.Visible = !lastHole;
-            SetButtonEnabled(_mbMainMenu, !lastHole);
-            _buttonNext.Visible = lastHole;
-            SetButtonEnabled(_mbNext, lastHole);
+            _buttonMainMenu.Visible = !notLastHole;
+            SetButtonEnabled(_mbMainMenu, !notLastHole);
+            _buttonNext.Visible = notLastHole;
+            SetButtonEnabled(_mbNext, notLastHole);
 
             //Update the Flip Card button
             bool flipCard = (GameModeInfo.CourseMode == CourseMode.Full);
@@ -298,28 +298,28 @@ namespace NsMinigolf
             string fPlayerFontType = "data\\fonts\\" + ((isSafari) ? "FG Klara 28" : "FG Klara 28");
 
             Color colorUnderPar = new Color(0xBA, 0xFF, 0x00);
-            Color colorOverPar = new Color(0xFF, 0xFC, 0xE0);
-            // Despite its name, this dark red marks over par, and colorOverPar marks exactly par.
-            Color colorOverPar0 = new Color(0x92, 0x00, 0x02);
+            Color colorEvenPar = new Color(0xFF, 0xFC, 0xE0);
+            // This dark red marks over par, and colorEvenPar marks exactly par.
+            Color colorOverPar = new Color(0x92, 0x00, 0x02);
 
-            int parFront = 0;
-            int parBack = 0;
+            int parNine = 0;
+            int parPlayed = 0;
 
             int nextPar;
-            // parFront is the par of all nine holes shown, whether played or not. For example, par
-            // 3 on each of holes 0 to 8 with the current hole at 3 gives parFront 27 and parBack
+            // parNine is the par of all nine holes shown, whether played or not. For example, par
+            // 3 on each of holes 0 to 8 with the current hole at 3 gives parNine 27 and parPlayed
             // 12.
             for (int i = 0; i < 9; i++)
             {
                 HoleInformation holeInfo = course.holes[i + offset];
                 nextPar = holeInfo.GetPar(gm);
-                parFront += nextPar;
-                // parBack is the par of only the holes played so far on the shown nine. The row
+                parNine += nextPar;
+                // parPlayed is the par of only the holes played so far on the shown nine. The row
                 // totals are compared against it, so a player is coloured against the holes they
                 // have actually finished, not the whole nine.
                 if (i + offset <= hole)
                 {
-                    parBack += nextPar;
+                    parPlayed += nextPar;
                 }
                 
             }
@@ -338,7 +338,7 @@ namespace NsMinigolf
             }
 
             ((GUITextStyle)_textParTotal9.Style).FontType = fHeaderFontType;
-            _textParTotal9.Text = GameModeInfo.FormatScore(parFront, false);
+            _textParTotal9.Text = GameModeInfo.FormatScore(parNine, false);
             _textParTotal9.Position = new Vector2(_textParTotal9.Position.X, (isSafari) ? 84 : 81);
 
 
@@ -348,7 +348,7 @@ namespace NsMinigolf
             int holePar;
             int holeScore;
 
-            int IsTotal;
+            int scoreTotal;
 
             Color playerColor;
 
@@ -362,7 +362,7 @@ namespace NsMinigolf
                 }
 
                 //Hole Columns
-                IsTotal = 0;
+                scoreTotal = 0;
 
                 for (int j = 0; j < 9; j++)
                 {
@@ -377,18 +377,18 @@ namespace NsMinigolf
                         // PlayerScore is indexed by the course hole, not the card column, so the
                         // offset is added back. With offset 9, column 0 reads hole 9.
                         holeScore = GameModeInfo.PlayerScore[i][j + offset];
-                        IsTotal += holeScore;
+                        scoreTotal += holeScore;
                         _playerScoreCardScore[i][j].Position = new Vector2(_playerScoreCardScore[i][j].Position.X, (i * 30) + ((isSafari) ? (113) : (110)));
 
                         // The same colour is used for par and for the row total at par. Only above
                         // or below par changes it.
                         if (holeScore == holePar)
                         {
-                            playerColor = colorOverPar;
+                            playerColor = colorEvenPar;
                         }
                         else
                         {
-                            playerColor = (holeScore > holePar) ? colorOverPar0 : colorUnderPar;
+                            playerColor = (holeScore > holePar) ? colorOverPar : colorUnderPar;
                         }
 
                         ((GUITextStyle)_playerScoreCardScore[i][j].Style).FontType = fPlayerFontType;
@@ -401,19 +401,19 @@ namespace NsMinigolf
                 if (visibleRow)
                 {
                     // The row total is coloured against par for the played holes on this nine
-                    // only. A total of 14 against a parBack of 12 shows as over.
-                    if (IsTotal == parBack)
+                    // only. A total of 14 against a parPlayed of 12 shows as over.
+                    if (scoreTotal == parPlayed)
                     {
-                        playerColor = colorOverPar;
+                        playerColor = colorEvenPar;
                     }
                     else
                     {
-                        playerColor = (IsTotal > parBack) ? colorOverPar0 : colorUnderPar;
+                        playerColor = (scoreTotal > parPlayed) ? colorOverPar : colorUnderPar;
                     }
 
                     ((GUITextStyle)_playerScoreCardTotal[i].Style).FontType = fPlayerFontType;
                     ((GUITextStyle)_playerScoreCardTotal[i].Style).TextColor[CustomColor.ColorBase] = playerColor;
-                    _playerScoreCardTotal[i].Text = GameModeInfo.FormatScore(IsTotal, false);
+                    _playerScoreCardTotal[i].Text = GameModeInfo.FormatScore(scoreTotal, false);
                     _playerScoreCardTotal[i].Position = new Vector2(_playerScoreCardTotal[i].Position.X, (i * 30) + ((isSafari) ? (113) : (110)));
                 }
             }
@@ -432,8 +432,8 @@ namespace NsMinigolf
             string fPlayerFontType = "data\\fonts\\" + ((isSafari) ? "FG Klara 24" : "FG Klara 32");
 
             Color colorUnderPar = new Color(0xBA, 0xFF, 0x00);
-            Color colorOverPar = new Color(0xFF, 0xFC, 0xE0);
-            Color colorOverPar0 = new Color(0x92, 0x00, 0x02);
+            Color colorEvenPar = new Color(0xFF, 0xFC, 0xE0);
+            Color colorOverPar = new Color(0x92, 0x00, 0x02);
 
             int parFront = 0;
             int parBack = 0;
@@ -497,8 +497,8 @@ namespace NsMinigolf
 
             //Player stat updates
             bool visibleRow;
-            int IsTotalFront;
-            int IsTotalBack;
+            int scoreTotalFront;
+            int scoreTotalBack;
             int parOver;
             for (int i = 0; i < 4; i++)
             {
@@ -509,8 +509,8 @@ namespace NsMinigolf
                     _playerTotalName[i].Text = GameModeInfo.GetPlayerName(i);
                 }
 
-                IsTotalFront = 0;
-                IsTotalBack = 0;
+                scoreTotalFront = 0;
+                scoreTotalBack = 0;
                 if (visibleRow)
                 {
                     for (int j = GameModeInfo.GetFirstHole(); j < (int)course.holeCount; j++)
@@ -519,11 +519,11 @@ namespace NsMinigolf
                         // played holes sums to 0 and shows blank text below rather than 0.
                         if (j < 9 && j <= hole)
                         {
-                            IsTotalFront += GameModeInfo.PlayerScore[i][j];
+                            scoreTotalFront += GameModeInfo.PlayerScore[i][j];
                         }
                         else if (j >= 9 && j <= hole)
                         {
-                            IsTotalBack += GameModeInfo.PlayerScore[i][j];
+                            scoreTotalBack += GameModeInfo.PlayerScore[i][j];
                         }
                     }
                 }
@@ -539,15 +539,15 @@ namespace NsMinigolf
                     _playerScoreFront[i].Position = new Vector2(_playerScoreFront[i].Position.X, (30 * i) + ((isSafari) ? 62 : 59));
                     // An empty string, not 0, is shown when nothing has been played on that nine
                     // yet.
-                    _playerScoreFront[i].Text = (IsTotalFront > 0) ? GameModeInfo.FormatScore(IsTotalFront, false) : "";
+                    _playerScoreFront[i].Text = (scoreTotalFront > 0) ? GameModeInfo.FormatScore(scoreTotalFront, false) : "";
 
                     ((GUITextStyle)_playerScoreBack[i].Style).FontType = fPlayerFontType;
                     _playerScoreBack[i].Position = new Vector2(_playerScoreBack[i].Position.X, (30 * i) + ((isSafari) ? 62 : 59));
-                    _playerScoreBack[i].Text = (IsTotalBack > 0) ? GameModeInfo.FormatScore(IsTotalBack, false) : "";
+                    _playerScoreBack[i].Text = (scoreTotalBack > 0) ? GameModeInfo.FormatScore(scoreTotalBack, false) : "";
 
                     ((GUITextStyle)_playerScoreTotal[i].Style).FontType = fPlayerFontType;
                     _playerScoreTotal[i].Position = new Vector2(_playerScoreTotal[i].Position.X, (30 * i) + ((isSafari) ? 62 : 59));
-                    _playerScoreTotal[i].Text = ((IsTotalBack + IsTotalFront) > 0) ? GameModeInfo.FormatScore(IsTotalBack + IsTotalFront, false) : "";
+                    _playerScoreTotal[i].Text = ((scoreTotalBack + scoreTotalFront) > 0) ? GameModeInfo.FormatScore(scoreTotalBack + scoreTotalFront, false) : "";
 
                     parOver = 0;
                     // Only the nines that belong to the chosen course mode count toward par. In
@@ -562,19 +562,19 @@ namespace NsMinigolf
                     }
                     // parOver is strokes minus par over the holes played. For example, 14 strokes
                     // against par 12 gives 2, shown as "2 Over" in the over-par colour.
-                    parOver = IsTotalBack + IsTotalFront - parOver;
+                    parOver = scoreTotalBack + scoreTotalFront - parOver;
                     ((GUITextStyle)_playerScorePar[i].Style).FontType = fPlayerFontType;
                     _playerScorePar[i].Position = new Vector2(_playerScorePar[i].Position.X, (30 * i) + ((isSafari) ? 62 : 59));
                     
                     // Exactly par reads "Even" in the neutral colour instead of a number.
                     if (parOver == 0)
                     {
-                        ((GUITextStyle)_playerScorePar[i].Style).TextColor[CustomColor.ColorBase] = colorOverPar;
+                        ((GUITextStyle)_playerScorePar[i].Style).TextColor[CustomColor.ColorBase] = colorEvenPar;
                         _playerScorePar[i].Text = "Even";
                     }
                     else if (parOver > 0)
                     {
-                        ((GUITextStyle)_playerScorePar[i].Style).TextColor[CustomColor.ColorBase] = colorOverPar0;
+                        ((GUITextStyle)_playerScorePar[i].Style).TextColor[CustomColor.ColorBase] = colorOverPar;
                         _playerScorePar[i].Text = GameModeInfo.FormatScore(parOver, false) + " Over";
                     }
                     else

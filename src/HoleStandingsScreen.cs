@@ -25,8 +25,8 @@ namespace NsMinigolf
 			GUIStyle noFocusStyle = new GUIStyle();
 			noFocusStyle.Focusable = false;
 
-			GUIBitmapStyle gameModeButton = new GUIBitmapStyle();
-			gameModeButton.SizeToBitmap = true;
+			GUIBitmapStyle bitmapStyle = new GUIBitmapStyle();
+			bitmapStyle.SizeToBitmap = true;
 
 			GUITextStyle welcomeTextStyle = new GUITextStyle();
 			welcomeTextStyle.FontType = "data\\fonts\\Tahoma Bold 22";
@@ -39,10 +39,10 @@ namespace NsMinigolf
 			messageTextStyle.SizeToText = false;
 			messageTextStyle.AutoSizeHeightOnly = true;
 
-			GUIButtonStyle lblToPlayersStyle = new GUIButtonStyle();
-			lblToPlayersStyle.FontType = "data\\fonts\\Engravers MT 20";
-			lblToPlayersStyle.TextColor[ CustomColor.ColorBase ] = new Color( 255, 250, 200 );
-			lblToPlayersStyle.Alignment = TextAlignment.JustifyCenter;
+			GUIButtonStyle buttonStyle = new GUIButtonStyle();
+			buttonStyle.FontType = "data\\fonts\\Engravers MT 20";
+			buttonStyle.TextColor[ CustomColor.ColorBase ] = new Color( 255, 250, 200 );
+			buttonStyle.Alignment = TextAlignment.JustifyCenter;
 
 			#endregion
 
@@ -59,7 +59,7 @@ namespace NsMinigolf
             // The panel is centred on the backdrop, so every control placed in it below keeps its
             // own offsets whatever the screen size.
             GUIBitmap panel = new GUIBitmap();
-            panel.Style = gameModeButton;
+            panel.Style = bitmapStyle;
             panel.Bitmap = @"data\ui\panel-half-half";
             panel.Visible = true;
             panel.Position = new Vector2( 239, 145 );
@@ -69,7 +69,7 @@ namespace NsMinigolf
 			panel.Folder = backdrop;
 
 			GUIBitmap lblLowerLeft = new GUIBitmap();
-			lblLowerLeft.Style = gameModeButton;
+			lblLowerLeft.Style = bitmapStyle;
 			lblLowerLeft.Bitmap = @"data\ui\lowerLeft";
 			lblLowerLeft.Visible = true;
 			lblLowerLeft.Position = new Vector2( 0, 270 );
@@ -77,7 +77,7 @@ namespace NsMinigolf
 			lblLowerLeft.Folder = panel;
 
 			_buttonMainMenu = new GUIButton();
-			_buttonMainMenu.Style = lblToPlayersStyle;
+			_buttonMainMenu.Style = buttonStyle;
             _buttonMainMenu.Visible = true;
 			_buttonMainMenu.ButtonText = "Main Menu";
 			_buttonMainMenu.Position = new Vector2( 200, 275 );
@@ -87,18 +87,18 @@ namespace NsMinigolf
 			// Each button is paired with a hilite bitmap at the same position and size. The
 			// MenuButton is built on the hilite, so the hilite shows which option has focus while
 			// the GUIButton only shows the text.
-			GUIBitmap backHilite = new GUIBitmap();
-            backHilite.Style = gameModeButton;
-			backHilite.Bitmap = @"data\ui\hilite";
-			backHilite.Visible = false;
-			backHilite.Position = new Vector2(200, 275);
-            backHilite.Size = new Vector2(120, 30);
-			backHilite.Folder = panel;
+			GUIBitmap mainMenuHilite = new GUIBitmap();
+            mainMenuHilite.Style = bitmapStyle;
+			mainMenuHilite.Bitmap = @"data\ui\hilite";
+			mainMenuHilite.Visible = false;
+			mainMenuHilite.Position = new Vector2(200, 275);
+            mainMenuHilite.Size = new Vector2(120, 30);
+			mainMenuHilite.Folder = panel;
 
 			// Next Hole and Main Menu share one slot at (200, 275). _updateAuxiliaryElements shows
 			// only one of them, depending on whether this is the last hole.
 			_buttonNext = new GUIButton();
-			_buttonNext.Style = lblToPlayersStyle;
+			_buttonNext.Style = buttonStyle;
             _buttonNext.Visible = true;
 			_buttonNext.ButtonText = "Next Hole";
 			_buttonNext.Position = new Vector2( 200, 275 );
@@ -106,7 +106,7 @@ namespace NsMinigolf
 			_buttonNext.Folder = panel;
 
 			GUIBitmap nextHilite = new GUIBitmap();
-            nextHilite.Style = gameModeButton;
+            nextHilite.Style = bitmapStyle;
 			nextHilite.Bitmap = @"data\ui\hilite";
 			nextHilite.Visible = false;
 			nextHilite.Position = new Vector2(200, 275);
@@ -114,20 +114,20 @@ namespace NsMinigolf
 			nextHilite.Folder = panel;
 
 			_buttonScoreCard = new GUIButton();
-			_buttonScoreCard.Style = lblToPlayersStyle;
+			_buttonScoreCard.Style = buttonStyle;
             _buttonScoreCard.Visible = true;
 			_buttonScoreCard.ButtonText = "Scorecard";
 			_buttonScoreCard.Position = new Vector2( 38, 275 );
             _buttonScoreCard.Size = new Vector2(120, 30);
 			_buttonScoreCard.Folder = panel;
 
-			GUIBitmap hitMeHilite = new GUIBitmap();
-            hitMeHilite.Style = gameModeButton;
-			hitMeHilite.Bitmap = @"data\ui\hilite";
-			hitMeHilite.Visible = false;
-			hitMeHilite.Position = new Vector2( 38, 275 );
-            hitMeHilite.Size = new Vector2(120, 30);
-			hitMeHilite.Folder = panel;
+			GUIBitmap scoreCardHilite = new GUIBitmap();
+            scoreCardHilite.Style = bitmapStyle;
+			scoreCardHilite.Bitmap = @"data\ui\hilite";
+			scoreCardHilite.Visible = false;
+			scoreCardHilite.Position = new Vector2( 38, 275 );
+            scoreCardHilite.Size = new Vector2(120, 30);
+			scoreCardHilite.Folder = panel;
 
 			_textStandingsTitle = new GUITextShadow();
 			_textStandingsTitle.Style = UIHelper.CreateTextStyle( "Joint by Pizzadude", 36, new Color(224, 192, 0), TextAlignment.JustifyCenter );
@@ -206,7 +206,7 @@ namespace NsMinigolf
 			// button.
 			_mbMainMenu = AddButton(
 				new MenuButton(
-					backHilite as GUIControl,
+					mainMenuHilite as GUIControl,
 					GetType().GetMethod( "OnMainMenu" ),
 					null
 					)
@@ -220,7 +220,7 @@ namespace NsMinigolf
 				);
 			_mbScoreCard = AddButton(
 				new MenuButton(
-					hitMeHilite as GUIControl,
+					scoreCardHilite as GUIControl,
 					GetType().GetMethod( "OnScoreCard" ),
 					null
 					)

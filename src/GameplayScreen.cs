@@ -44,15 +44,15 @@ namespace NsMinigolf
             GUIStyle invisibleStyle = new GUIStyle();
             invisibleStyle.Focusable = false;
 
-            GUITextStyle text1 = new GUITextStyle();
-            text1.FontType = "data\\fonts\\Joint by Pizzadude 40";
-            text1.TextColor[CustomColor.ColorBase] = new Color(255, 255, 0);
-            text1.SizeToText = false;
+            GUITextStyle courseNameStyle = new GUITextStyle();
+            courseNameStyle.FontType = "data\\fonts\\Joint by Pizzadude 40";
+            courseNameStyle.TextColor[CustomColor.ColorBase] = new Color(255, 255, 0);
+            courseNameStyle.SizeToText = false;
 
-            GUITextStyle text2 = new GUITextStyle();
-            text2.FontType = "data\\fonts\\Arial Bold 40";
-            text2.TextColor[CustomColor.ColorBase] = new Color(255, 255, 0);
-            text2.SizeToText = false;
+            GUITextStyle holeTextStyle = new GUITextStyle();
+            holeTextStyle.FontType = "data\\fonts\\Arial Bold 40";
+            holeTextStyle.TextColor[CustomColor.ColorBase] = new Color(255, 255, 0);
+            holeTextStyle.SizeToText = false;
 
             // create gui control and add it to the screen
             GUIControl gameplayScreen = new GUIControl();
@@ -66,7 +66,7 @@ namespace NsMinigolf
 
             // add course name gui to the screen
             _courseName = new GUITextShadow();
-            _courseName.Style = text1;
+            _courseName.Style = courseNameStyle;
             _courseName.Text = "Golden Hills";
             _courseName.Visible = true;
             // The hole and par labels below are offset 32 and 68 pixels from this anchor, so
@@ -78,7 +78,7 @@ namespace NsMinigolf
 
             // add hole name gui to the screen
             _holeNumber = new GUITextShadow();
-            _holeNumber.Style = text2;
+            _holeNumber.Style = holeTextStyle;
             _holeNumber.Text = "Hole 1";
             _holeNumber.Visible = true;
             _holeNumber.Position = new Vector2(pos.X, pos.Y + 32);
@@ -88,7 +88,7 @@ namespace NsMinigolf
 
             // add hole par gui to the screen
             _holePar = new GUITextShadow();
-            _holePar.Style = text2;
+            _holePar.Style = holeTextStyle;
             _holePar.Text = "Par 3";
             _holePar.Visible = true;
             _holePar.Position = new Vector2(pos.X, pos.Y + 68);

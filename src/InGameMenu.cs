@@ -36,7 +36,7 @@ namespace NsMinigolf
 
       // 800x600 container centred in the root; the panel inside scales relative to it once its
       // size is set to the root size below.
-      GUIControl new_GUIControl59 = new GUIControl
+      GUIControl menuContainer = new GUIControl
       {
         Style = hidden,
         Size = new Vector2(800f, 600f),
@@ -52,7 +52,7 @@ namespace NsMinigolf
         Size = new Vector2(323f, 310f),
         HorizSizing = HorizSizing.Relative,
         VertSizing = VertSizing.Relative,
-        Folder = new_GUIControl59
+        Folder = menuContainer
       };
 
       GUIBitmap flybyBitmap = new GUIBitmap { Style = bitmap,
@@ -153,8 +153,8 @@ namespace NsMinigolf
 
       // Attached and resized only after all children exist so their relative sizing follows the
       // final root size.
-      new_GUIControl59.Folder = _root;      
-      new_GUIControl59.Size   = _root.Size;
+      menuContainer.Folder = _root;      
+      menuContainer.Size   = _root.Size;
 
       // Each entry pairs a hidden highlight bitmap with a handler looked up by name, so renaming a
       // handler method breaks it silently.

@@ -419,12 +419,12 @@ namespace NsMinigolf
 				else
 				{
 					float ratio = (timeOverAllot - .9f) / (.1f);
-					return Vector2.Lerp(mid, final, (float)Math.Min(1f, ratio));
+					return Vector2.Lerp(mid, final, Math.Min(1f, ratio));
 				}
 			}
 			// The ratio is clamped to 1 so letters hold at their final position during the show
 			// phase, when basePercent goes above 1.
-			return Vector2.Lerp(start, final, Math.Min(1f, (float)baseAppearPercent));
+			return Vector2.Lerp(start, final, Math.Min(1f, baseAppearPercent));
 		}
 		/// <summary>
 		/// Helper method to determine the show adjustment vector for the given character.
@@ -495,7 +495,7 @@ namespace NsMinigolf
 			// frees the static slot; it is not rescheduled.
 			if (_currentTime < _showTime + _appearTime)
 				_updateSchId = Game.Instance.Engine.RealTimeSchedule.Schedule(ms,
-					(ScheduledEventDelegate)_Update, ms);
+					_Update, ms);
 			else
 			{
 				Dispose();

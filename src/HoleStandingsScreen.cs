@@ -206,21 +206,21 @@ namespace NsMinigolf
 			// button.
 			_mbMainMenu = AddButton(
 				new MenuButton(
-					mainMenuHilite as GUIControl,
+					mainMenuHilite,
 					GetType().GetMethod( "OnMainMenu" ),
 					null
 					)
 				);
 			_mbNext = AddButton(
 				new MenuButton(
-					nextHilite as GUIControl,
+					nextHilite,
 					GetType().GetMethod( "OnNext" ),
 					null
 					)
 				);
 			_mbScoreCard = AddButton(
 				new MenuButton(
-					scoreCardHilite as GUIControl,
+					scoreCardHilite,
 					GetType().GetMethod( "OnScoreCard" ),
 					null
 					)

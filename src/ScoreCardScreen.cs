@@ -513,7 +513,7 @@ namespace NsMinigolf
                 scoreTotalBack = 0;
                 if (visibleRow)
                 {
-                    for (int j = GameModeInfo.GetFirstHole(); j < (int)course.holeCount; j++)
+                    for (int j = GameModeInfo.GetFirstHole(); j < course.holeCount; j++)
                     {
                         // Only played holes are summed, each into its own nine. A nine with no
                         // played holes sums to 0 and shows blank text below rather than 0.

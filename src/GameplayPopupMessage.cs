@@ -108,7 +108,7 @@ namespace NsMinigolf
 		public static void Display(string[] lines, PopupAppearance appearanceMethod,
 			float appearanceTime, PopupShow showMethod, float showTime, float showCycle)
 		{
-			GameplayPopupMessage instance = new GameplayPopupMessage(
+			new GameplayPopupMessage(
 				lines, appearanceMethod, appearanceTime, showMethod, showTime, showCycle);
 		}
 		/// <summary>

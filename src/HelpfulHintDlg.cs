@@ -144,7 +144,6 @@ namespace NsMinigolf
       // create folders and controls
       //
       {
-        GUIStyle       hidden = new GUIStyle { Focusable = false };
         GUIBitmapStyle bitmap = new GUIBitmapStyle { SizeToBitmap = false };
        
         GUIBitmap background = new GUIBitmap {

@@ -22,22 +22,8 @@ namespace NsMinigolf
 
 			#region GUI Styles
 
-			GUIStyle noFocusStyle = new GUIStyle();
-			noFocusStyle.Focusable = false;
-
 			GUIBitmapStyle bitmapStyle = new GUIBitmapStyle();
 			bitmapStyle.SizeToBitmap = true;
-
-			GUITextStyle welcomeTextStyle = new GUITextStyle();
-			welcomeTextStyle.FontType = "data\\fonts\\Tahoma Bold 22";
-			welcomeTextStyle.TextColor[ CustomColor.ColorBase ] = new Color( 224, 192, 0 );
-			welcomeTextStyle.SizeToText = false;
-
-			GUIMLTextStyle messageTextStyle = new GUIMLTextStyle();
-			messageTextStyle.FontType = "data\\fonts\\Arial Bold 24";
-			messageTextStyle.TextColor[ CustomColor.ColorBase ] = new Color( 59, 55, 12 );
-			messageTextStyle.SizeToText = false;
-			messageTextStyle.AutoSizeHeightOnly = true;
 
 			GUIButtonStyle buttonStyle = new GUIButtonStyle();
 			buttonStyle.FontType = "data\\fonts\\Engravers MT 20";

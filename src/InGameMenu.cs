@@ -29,11 +29,6 @@ namespace NsMinigolf
       activeButtonStyle.TextColor [0] = new Color(255, 250, 200);
       activeButtonStyle.Alignment = TextAlignment.Center;
 
-      GUIButtonStyle passiveButtonStyle = new GUIButtonStyle{ FontType = "data\\fonts\\Tahoma Bold 16" };
-
-      passiveButtonStyle.TextColor[0] = new Color(206, 211, 111);
-      passiveButtonStyle.Alignment = TextAlignment.Center;
-
       // 800x600 container centred in the root; the panel inside scales relative to it once its
       // size is set to the root size below.
       GUIControl menuContainer = new GUIControl

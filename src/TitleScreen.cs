@@ -44,13 +44,6 @@ namespace NsMinigolf
             
             _autoFocus = true;
 
-            GUIStyle globalStyle = new GUIStyle();
-            globalStyle.Focusable = false;
-
-
-            GUIBitmapStyle bitmapStyle = new GUIBitmapStyle();
-            bitmapStyle.SizeToBitmap = true;
-
             _title = new GUIBitmap();
             _title.Style = new GUIBitmapStyle();
             _title.Bitmap = "data\\ui\\title";

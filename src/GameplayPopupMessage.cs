@@ -152,7 +152,7 @@ namespace NsMinigolf
 			// Random is replaced by a concrete preset drawn from enum values 1 to 7 (Next excludes
 			// 8), so later code never sees Random itself.
 			if (appearanceMethod == PopupAppearance.Random)
-				_appear = (PopupAppearance)(new Random().Next(1, 8));
+				_appear = (PopupAppearance)(new Random().Next(1, (int)PopupAppearance.Count));
 			else
 				_appear = appearanceMethod;
 			_appearTime = appearanceTime;
@@ -442,16 +442,16 @@ namespace NsMinigolf
 			if (((int)_show & 3) > 0)
 			{
 				float radicalPercent = baseShowPercent + i / 10f;
-				if (((int)_show & 1) > 0)
+				if (((int)_show & (int)PopupShow.LetterSin) > 0)
 					dir.Y += 12f * (float)Math.Sin(2.0 * Math.PI * radicalPercent);
-				if (((int)_show & 2) > 0)
+				if (((int)_show & (int)PopupShow.LetterCos) > 0)
 					dir.X += 12f * (float)Math.Cos(2.0 * Math.PI * radicalPercent);
 			}
-			if (((int)_show & 4) > 0)
+			if (((int)_show & (int)PopupShow.WordSin) > 0)
 			{
 				dir.Y += 12f * (float)Math.Sin(2.0 * Math.PI * baseShowPercent);
 			}
-			if (((int)_show & 8) > 0)
+			if (((int)_show & (int)PopupShow.WordCos) > 0)
 			{
 				dir.X += 12f * (float)Math.Cos(2.0 * Math.PI * baseShowPercent);
 			}
@@ -475,7 +475,7 @@ namespace NsMinigolf
 			// over the next 20% of the appear time. Flag 16 turns it on at full strength from the
 			// start.
 			float showAdjust = Math.Min(1f, (basePercent - 1f) / .2f);
-			if (((int)_show & (int)16) > 0) showAdjust = 1f;
+			if (((int)_show & (int)PopupShow.AlwaysShow) > 0) showAdjust = 1f;
 			for (int curLine = 0; curLine < _characters.Length; curLine++)
 			{
 				for (int i = 0; i < _characters[curLine].Length; i++)

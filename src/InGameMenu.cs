@@ -26,7 +26,7 @@ namespace NsMinigolf
       GUIBitmapStyle bitmap             = new GUIBitmapStyle{ SizeToBitmap = true };
       GUIButtonStyle activeButtonStyle  = new GUIButtonStyle{ FontType = "data\\fonts\\Engravers MT 20" };
 
-      activeButtonStyle.TextColor [0] = new Color(255, 250, 200);
+      activeButtonStyle.TextColor [CustomColor.ColorBase] = new Color(255, 250, 200);
       activeButtonStyle.Alignment = TextAlignment.Center;
 
       // 800x600 container centred in the root; the panel inside scales relative to it once its

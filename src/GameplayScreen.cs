@@ -102,7 +102,7 @@ namespace NsMinigolf
             {
                 _parText[i] = new GUITextShadow();
                 _parText[i].Style = UIHelper.CreateTextStyle("Arial Bold", 32, new Color(255, 255, 0),
-                        TextAlignment.Right);
+                        TextAlignment.JustifyRight);
                 // Right-aligned column ending at pos2.X, one row every 30 pixels starting at the
                 // top margin.
                 _parText[i].Position = new Vector2(pos2.X-310, pos.Y + i * 30);
@@ -149,7 +149,7 @@ namespace NsMinigolf
             // add press start to the screen
             _pressStart = new GUITextShadow();
             _pressStart.Style = UIHelper.CreateTextStyle("Arial Bold", 40, new Color(255, 255, 0),
-                TextAlignment.Center);
+                TextAlignment.JustifyCenter);
             _pressStart.Text = "Press Start";
             _pressStart.Visible = false;
             // Centred in the 800x600 layout; the Center sizing keeps it centred when the root size

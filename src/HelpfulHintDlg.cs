@@ -189,7 +189,7 @@ namespace NsMinigolf
           };
 
           GUITextShadow hintTitle = new GUITextShadow { 
-            Style = UIHelper.CreateTextStyle("Joint by Pizzadude", 28, new Color(255, 255, 0), TextAlignment.Center),
+            Style = UIHelper.CreateTextStyle("Joint by Pizzadude", 28, new Color(255, 255, 0), TextAlignment.JustifyCenter),
             Visible = true,
             Text = hint.title, 
             Position = new Vector2(4f, 4f), 
@@ -267,7 +267,7 @@ namespace NsMinigolf
           };
 
           GUITextShadow hintTitle = new GUITextShadow { 
-            Style = UIHelper.CreateTextStyle("Joint by Pizzadude", 28, new Color(255, 255, 0), TextAlignment.Center),
+            Style = UIHelper.CreateTextStyle("Joint by Pizzadude", 28, new Color(255, 255, 0), TextAlignment.JustifyCenter),
             Visible = true,
             Text = hint.title, 
             Position = new Vector2(280f, 4f), 

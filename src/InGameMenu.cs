@@ -27,7 +27,7 @@ namespace NsMinigolf
       GUIButtonStyle activeButtonStyle  = new GUIButtonStyle{ FontType = "data\\fonts\\Engravers MT 20" };
 
       activeButtonStyle.TextColor [CustomColor.ColorBase] = new Color(255, 250, 200);
-      activeButtonStyle.Alignment = TextAlignment.Center;
+      activeButtonStyle.Alignment = TextAlignment.JustifyCenter;
 
       // 800x600 container centred in the root; the panel inside scales relative to it once its
       // size is set to the root size below.

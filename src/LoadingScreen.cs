@@ -57,7 +57,7 @@ namespace NsMinigolf
             frame.Folder = background;
 
             GUITextShadow _title = new GUITextShadow();
-            _title.Style = UIHelper.CreateTextStyle("Joint by Pizzadude", 42, new Color(255, 255, 0), TextAlignment.Center);
+            _title.Style = UIHelper.CreateTextStyle("Joint by Pizzadude", 42, new Color(255, 255, 0), TextAlignment.JustifyCenter);
             _title.ShadowColor = new Color(0, 0, 0, 128);
             _title.Visible = true;
             _title.Text = courseName;
@@ -75,7 +75,7 @@ namespace NsMinigolf
             _loadingProgress.Folder = frame;
 
             GUIText _loadingText = new GUIText();
-            _loadingText.Style = UIHelper.CreateTextStyle("Joint by Pizzadude", 24, new Color(0, 96, 16), TextAlignment.Center);
+            _loadingText.Style = UIHelper.CreateTextStyle("Joint by Pizzadude", 24, new Color(0, 96, 16), TextAlignment.JustifyCenter);
             _loadingText.Visible = true;
             _loadingText.Text = holeName;
             _loadingText.Position = new Vector2(-6, 12);

@@ -41,7 +41,7 @@ namespace NsMinigolf
             GUIBitmapStyle imageStyle = new GUIBitmapStyle() { SizeToBitmap = true };
             GUIButtonStyle buttonStyle = new GUIButtonStyle() {
                 FontType = "data\\fonts\\Engravers MT 20",
-                Alignment = TextAlignment.Center
+                Alignment = TextAlignment.JustifyCenter
             };
             buttonStyle.TextColor[CustomColor.ColorBase] = new Color(255, 250, 200);
 
@@ -74,7 +74,7 @@ namespace NsMinigolf
 
             _courseName = new GUIText() { Style = UIHelper.CreateTextStyle("Joint by Pizzadude", 36, new Color(255, 255, 0)), Visible = true, Text="Golden Hills", Position = new Vector2(16, 12), Size = new Vector2(320, 48), Folder = imageScorecardGui };
 
-            _gameType = new GUIText() { Style = UIHelper.CreateTextStyle("Joint by Pizzadude", 28, new Color(255, 255, 0), TextAlignment.Right), Visible = true, Text = "Safari Race", Position = new Vector2(322, 12), Size = new Vector2(290, 48), Folder = imageScorecardGui };
+            _gameType = new GUIText() { Style = UIHelper.CreateTextStyle("Joint by Pizzadude", 28, new Color(255, 255, 0), TextAlignment.JustifyRight), Visible = true, Text = "Safari Race", Position = new Vector2(322, 12), Size = new Vector2(290, 48), Folder = imageScorecardGui };
 
             //Start of Header Table
 
@@ -85,12 +85,12 @@ namespace NsMinigolf
             {
                 // The text set here is only a placeholder. _updateScoreCard replaces the hole
                 // labels and par values before the screen is first shown.
-                _textParHole[i] = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 22, new Color(224, 192, 0), TextAlignment.Center), Visible = true, Text = i.ToString(), Position = new Vector2(103 + (49 * i), 56), Size = new Vector2(48, 28), Folder = imageScorecardGui };
-                _textParNumber[i] = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 22, new Color(224, 192, 0), TextAlignment.Center), Visible = true, Text = "3", Position = new Vector2(103 + (49 * i), 81), Size = new Vector2(48, 28), Folder = imageScorecardGui };
+                _textParHole[i] = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 22, new Color(224, 192, 0), TextAlignment.JustifyCenter), Visible = true, Text = i.ToString(), Position = new Vector2(103 + (49 * i), 56), Size = new Vector2(48, 28), Folder = imageScorecardGui };
+                _textParNumber[i] = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 22, new Color(224, 192, 0), TextAlignment.JustifyCenter), Visible = true, Text = "3", Position = new Vector2(103 + (49 * i), 81), Size = new Vector2(48, 28), Folder = imageScorecardGui };
             }
             
-            GUIText textParFinal = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 22, new Color(224, 192, 0), TextAlignment.Center), Visible = true, Text = "Total", Position = new Vector2(544, 56), Size = new Vector2(75, 28), Folder = imageScorecardGui };
-            _textParTotal9 = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 22, new Color(224, 192, 0), TextAlignment.Center), Visible = true, Text = "27", Position = new Vector2(548, 81), Size = new Vector2(64, 28), Folder = imageScorecardGui };
+            GUIText textParFinal = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 22, new Color(224, 192, 0), TextAlignment.JustifyCenter), Visible = true, Text = "Total", Position = new Vector2(544, 56), Size = new Vector2(75, 28), Folder = imageScorecardGui };
+            _textParTotal9 = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 22, new Color(224, 192, 0), TextAlignment.JustifyCenter), Visible = true, Text = "27", Position = new Vector2(548, 81), Size = new Vector2(64, 28), Folder = imageScorecardGui };
 
 
             //Start of the player scores Table
@@ -101,15 +101,15 @@ namespace NsMinigolf
 
             for (int i = 0; i < 4; i++)
             {
-                _playerScoreCardName[i] = new GUIText() { Style = UIHelper.CreateTextStyle("FG Klara", 28, new Color(206, 243, 111), TextAlignment.Right), Visible = true, Text = "Player 1", Position = new Vector2(0, 112 + (30 * i)), Size = new Vector2(100, 28), Folder = imageScorecardGui };
+                _playerScoreCardName[i] = new GUIText() { Style = UIHelper.CreateTextStyle("FG Klara", 28, new Color(206, 243, 111), TextAlignment.JustifyRight), Visible = true, Text = "Player 1", Position = new Vector2(0, 112 + (30 * i)), Size = new Vector2(100, 28), Folder = imageScorecardGui };
                 _playerScoreCardScore[i] = new GUIText[9];
                 for (int j = 0; j < 9; j++)
                 {
                     // Placeholder stroke text, replaced or hidden by _updateScoreCard. Each cell
                     // has its own style object because its colour is set per cell.
-                    _playerScoreCardScore[i][j] = new GUIText() { Style = UIHelper.CreateTextStyle("FG Klara", 22, null, TextAlignment.Center), Visible = true, Text = "+2", Position = new Vector2(103 + (49 * j), 110 + (30 * i)), Size = new Vector2(48, 32), Folder = imageScorecardGui };
+                    _playerScoreCardScore[i][j] = new GUIText() { Style = UIHelper.CreateTextStyle("FG Klara", 22, null, TextAlignment.JustifyCenter), Visible = true, Text = "+2", Position = new Vector2(103 + (49 * j), 110 + (30 * i)), Size = new Vector2(48, 32), Folder = imageScorecardGui };
                 }
-                _playerScoreCardTotal[i] = new GUIText() { Style = UIHelper.CreateTextStyle("FG Klara", 22, null, TextAlignment.Center), Visible = true, Text = "+20", Position = new Vector2(548, 112 + (30 * i)), Size = new Vector2(64, 32), Folder = imageScorecardGui };
+                _playerScoreCardTotal[i] = new GUIText() { Style = UIHelper.CreateTextStyle("FG Klara", 22, null, TextAlignment.JustifyCenter), Visible = true, Text = "+20", Position = new Vector2(548, 112 + (30 * i)), Size = new Vector2(64, 32), Folder = imageScorecardGui };
             }
 
             //END of the player scores Table
@@ -120,26 +120,26 @@ namespace NsMinigolf
             GUIControl combinedCardContainer = new GUIControl() { Style = invisible, Visible = true, Position = new Vector2(80, 250), Size = new Vector2(510, 180), Folder = imageScorecardGui };
 
 
-            GUIText textStatsParHeader = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 24, new Color(224, 192, 0), TextAlignment.Right), Visible = true, Text = "Par", Position = new Vector2(80, 28), Size = new Vector2(60, 24), Folder = combinedCardContainer };
+            GUIText textStatsParHeader = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 24, new Color(224, 192, 0), TextAlignment.JustifyRight), Visible = true, Text = "Par", Position = new Vector2(80, 28), Size = new Vector2(60, 24), Folder = combinedCardContainer };
 
-            GUIText textFrontNineHeader = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 28, new Color(224, 192, 0), TextAlignment.Center), Visible = true, Text = "Front", Position = new Vector2(150, -2), Size = new Vector2(64, 28), Folder = combinedCardContainer };
-            _textFrontValue = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 20, new Color(206, 211, 111), TextAlignment.Center), Visible = true, Text = "+2", Position = new Vector2(150, 28), Size = new Vector2(64, 28), Folder = combinedCardContainer };
+            GUIText textFrontNineHeader = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 28, new Color(224, 192, 0), TextAlignment.JustifyCenter), Visible = true, Text = "Front", Position = new Vector2(150, -2), Size = new Vector2(64, 28), Folder = combinedCardContainer };
+            _textFrontValue = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 20, new Color(206, 211, 111), TextAlignment.JustifyCenter), Visible = true, Text = "+2", Position = new Vector2(150, 28), Size = new Vector2(64, 28), Folder = combinedCardContainer };
 
-            GUIText textBackNineHeader = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 28, new Color(224, 192, 0), TextAlignment.Center), Visible = true, Text = "Back", Position = new Vector2(230, -2), Size = new Vector2(64, 28), Folder = combinedCardContainer };
-            _textBackValue = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 20, new Color(206, 211, 111), TextAlignment.Center), Visible = true, Text = "+2", Position = new Vector2(230, 28), Size = new Vector2(64, 28), Folder = combinedCardContainer };
+            GUIText textBackNineHeader = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 28, new Color(224, 192, 0), TextAlignment.JustifyCenter), Visible = true, Text = "Back", Position = new Vector2(230, -2), Size = new Vector2(64, 28), Folder = combinedCardContainer };
+            _textBackValue = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 20, new Color(206, 211, 111), TextAlignment.JustifyCenter), Visible = true, Text = "+2", Position = new Vector2(230, 28), Size = new Vector2(64, 28), Folder = combinedCardContainer };
 
-            GUIText textCombinedHeader = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 28, new Color(224, 192, 0), TextAlignment.Center), Visible = true, Text = "Total", Position = new Vector2(310, -2), Size = new Vector2(64, 28), Folder = combinedCardContainer };
-            _textTotalValue = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 20, new Color(206, 211, 111), TextAlignment.Center), Visible = true, Text = "+2", Position = new Vector2(310, 28), Size = new Vector2(64, 28), Folder = combinedCardContainer };
+            GUIText textCombinedHeader = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 28, new Color(224, 192, 0), TextAlignment.JustifyCenter), Visible = true, Text = "Total", Position = new Vector2(310, -2), Size = new Vector2(64, 28), Folder = combinedCardContainer };
+            _textTotalValue = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 20, new Color(206, 211, 111), TextAlignment.JustifyCenter), Visible = true, Text = "+2", Position = new Vector2(310, 28), Size = new Vector2(64, 28), Folder = combinedCardContainer };
 
             // This object is restyled and moved again after it was created above, so only these
             // later values take effect.
-            textStatsParHeader.Style = UIHelper.CreateTextStyle("Arial Bold", 22, new Color(224, 192, 0), TextAlignment.Center);
+            textStatsParHeader.Style = UIHelper.CreateTextStyle("Arial Bold", 22, new Color(224, 192, 0), TextAlignment.JustifyCenter);
             textStatsParHeader.Visible = true;
             textStatsParHeader.Text = "Par";
             textStatsParHeader.Position = new Vector2(386, 4);
             textStatsParHeader.Size = new Vector2(64, 28);
             textStatsParHeader.Folder = combinedCardContainer;
-            GUIText textStatsResultHeader = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 22, new Color(224, 192, 0), TextAlignment.Center), Visible = true, Text = "Result", Position = new Vector2(386, 24), Size = new Vector2(64, 28), Folder = combinedCardContainer };
+            GUIText textStatsResultHeader = new GUIText() { Style = UIHelper.CreateTextStyle("Arial Bold", 22, new Color(224, 192, 0), TextAlignment.JustifyCenter), Visible = true, Text = "Result", Position = new Vector2(386, 24), Size = new Vector2(64, 28), Folder = combinedCardContainer };
 
 
             _playerTotalName = new GUIText[4];
@@ -151,10 +151,10 @@ namespace NsMinigolf
             //Name Row of scores (static)
             for (int i = 0; i < 4; i++)
             {
-                _playerTotalName[i] = new GUIText() { Style = UIHelper.CreateTextStyle("FG Klara", 28, new Color(206, 243, 111), TextAlignment.Right), Visible = true, Text = "Player 1", Position = new Vector2(0, 60 + (i * 30)), Size = new Vector2(140, 32), Folder = combinedCardContainer };
-                _playerScoreFront[i] = new GUIText() { Style = UIHelper.CreateTextStyle("FG Klara", 24, new Color(255, 252, 224), TextAlignment.Center), Visible = true, Text = "14", Position = new Vector2(150, 59 + (i * 30)), Size = new Vector2(64, 32), Folder = combinedCardContainer };
-                _playerScoreBack[i] = new GUIText() { Style = UIHelper.CreateTextStyle("FG Klara", 24, new Color(255,252,224), TextAlignment.Center), Visible = true, Text = "14", Position = new Vector2(230, 59 + (i * 30)), Size = new Vector2(64, 32), Folder = combinedCardContainer };
-                _playerScoreTotal[i] = new GUIText() { Style = UIHelper.CreateTextStyle("FG Klara", 24, new Color(255, 252, 224), TextAlignment.Center), Visible = true, Text = "14", Position = new Vector2(310, 59 + (i * 30)), Size = new Vector2(64, 32), Folder = combinedCardContainer };
+                _playerTotalName[i] = new GUIText() { Style = UIHelper.CreateTextStyle("FG Klara", 28, new Color(206, 243, 111), TextAlignment.JustifyRight), Visible = true, Text = "Player 1", Position = new Vector2(0, 60 + (i * 30)), Size = new Vector2(140, 32), Folder = combinedCardContainer };
+                _playerScoreFront[i] = new GUIText() { Style = UIHelper.CreateTextStyle("FG Klara", 24, new Color(255, 252, 224), TextAlignment.JustifyCenter), Visible = true, Text = "14", Position = new Vector2(150, 59 + (i * 30)), Size = new Vector2(64, 32), Folder = combinedCardContainer };
+                _playerScoreBack[i] = new GUIText() { Style = UIHelper.CreateTextStyle("FG Klara", 24, new Color(255,252,224), TextAlignment.JustifyCenter), Visible = true, Text = "14", Position = new Vector2(230, 59 + (i * 30)), Size = new Vector2(64, 32), Folder = combinedCardContainer };
+                _playerScoreTotal[i] = new GUIText() { Style = UIHelper.CreateTextStyle("FG Klara", 24, new Color(255, 252, 224), TextAlignment.JustifyCenter), Visible = true, Text = "14", Position = new Vector2(310, 59 + (i * 30)), Size = new Vector2(64, 32), Folder = combinedCardContainer };
                 // The result column is wider (120) to fit text such as "12 Over".
                 _playerScorePar[i] = new GUIText() { Style = UIHelper.CreateTextStyle("FG Klara", 22, new Color(255, 252, 224)), Visible = true, Text = "+2", Position = new Vector2(390, 59 + (i * 30)), Size = new Vector2(120, 32), Folder = combinedCardContainer };
 

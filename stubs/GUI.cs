@@ -14,27 +14,18 @@ using Microsoft.Xna.Framework.Graphics;
 namespace GarageGames.Torque.GUI
 {
 	/// <summary>
-	/// The text colour slots; the game spells the first slot several ways.
+	/// The text colour slots; the game uses only the first.
 	/// </summary>
 	public enum CustomColor
 	{
-		ColorBase,
-		Base = ColorBase,
-		COLOR0 = ColorBase,
-		DEFAULT = ColorBase,
-		ONE = ColorBase,
-		Text = ColorBase
+		ColorBase
 	}
 
 	public enum TextAlignment
 	{
 		JustifyLeft,
 		JustifyCenter,
-		JustifyRight,
-		Left = JustifyLeft,
-		Center = JustifyCenter,
-		CENTER = JustifyCenter,
-		Right = JustifyRight
+		JustifyRight
 	}
 
 	/// <summary>
@@ -49,9 +40,7 @@ namespace GarageGames.Torque.GUI
 		Width,
 		Center,
 		Relative,
-		RelativeWidth,
-		CENTER = Center,
-		SCALE = Relative
+		RelativeWidth
 	}
 
 	/// <summary>
@@ -64,9 +53,7 @@ namespace GarageGames.Torque.GUI
 		Height,
 		Center,
 		Relative,
-		RelativeHeight,
-		CENTER = Center,
-		SCALE = Relative
+		RelativeHeight
 	}
 
 	public class CustomColorCollection

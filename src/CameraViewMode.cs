@@ -3,7 +3,6 @@ using GarageGames.Torque.Core;
 using GarageGames.Torque.XNA;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using GarageGames.Torque.BloomPostEffect;
 using GarageGames.Torque.SceneGraph;
 using GarageGames.Torque.T3D;
 namespace NsMinigolf

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GarageGames.Torque.Core;
-using GarageGames.Torque.Debug;
 
 namespace NsMinigolf
 {

@@ -1,6 +1,5 @@
 using GarageGames.Torque.T3D;
 using GarageGames.Torque.SceneGraph;
-using GarageGames.Torque.SimObject;
 using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.Materials;

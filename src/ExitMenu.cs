@@ -5,7 +5,6 @@ using GarageGames.Torque.Platform;
 using GarageGames.Torque.T3D;
 using GarageGames.Torque.Materials;
 using GarageGames.Torque.XNA;
-using GarageGames.Torque.Game;
 using Microsoft.Xna.Framework;
 using Graph = Microsoft.Xna.Framework.Graphics;
 

@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
 using GarageGames.Torque.Core;
-using GarageGames.Torque.Fonts;
 using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.SceneGraph;
 using GarageGames.Torque.GFX;

@@ -2,12 +2,9 @@ using System;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.XNA;
-using GarageGames.Torque.GameEnums;
-using GarageGames.Torque.RuntimeAssets;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using GarageGames.Torque.GUI;
-using GarageGames.Torque.Debug;
 using GarageGames.Torque.Platform;
 namespace NsMinigolf
 {

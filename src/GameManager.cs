@@ -13,7 +13,6 @@ using GarageGames.Torque.T2D;
 using GarageGames.Torque.T3D;
 
 using GarageGames.Torque.Materials;
-using GarageGames.Torque.TGE;
 
 namespace NsMinigolf
 {

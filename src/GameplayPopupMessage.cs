@@ -6,7 +6,6 @@ using GarageGames.Torque.T2D;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.XNA;
 using GarageGames.Torque.GUI;
-using GarageGames.Torque.Debugging.DebugRendering;
 using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.Materials;
 using GarageGames.Torque.SceneGraph;

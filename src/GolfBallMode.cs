@@ -1,15 +1,11 @@
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.Util;
 using GarageGames.Torque.Core;
-using GarageGames.Torque.GameEnums;
 using Microsoft.Xna.Framework;
 using GarageGames.Torque.XNA;
 using Microsoft.Xna.Framework.Graphics;
-using GarageGames.Torque.T3D.Physics;
 using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.T3D;
-using GarageGames.Torque.Material;
-using GarageGames.Torque.XBox;
 
 namespace NsMinigolf
 {

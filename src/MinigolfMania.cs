@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using GarageGames.Torque.T3D;
 using GarageGames.Torque.SceneGraph;
-using GarageGames.Torque.SimObject;
 using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.Materials;

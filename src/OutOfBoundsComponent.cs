@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using GarageGames.Torque.Core;
-using GarageGames.Torque.Math;
 using GarageGames.Torque.Materials;
 using GarageGames.Torque.T2D;
 using GarageGames.Torque.T3D;

@@ -5,7 +5,6 @@ using GarageGames.Torque.GUI;
 using GarageGames.Torque.Materials;
 using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.Platform;
-using GarageGames.Torque.RenderUtility;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.Util;
 using GarageGames.Torque.XNA;

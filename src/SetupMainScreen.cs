@@ -4,15 +4,12 @@ using GarageGames.Torque.Core;
 using GarageGames.Torque.GUI;
 using GarageGames.Torque.Materials;
 using GarageGames.Torque.MathUtil;
-using GarageGames.Torque.Scene;
 using GarageGames.Torque.Platform;
 using GarageGames.Torque.Sim;
 using GarageGames.Torque.XNA;
 using GarageGames.Torque.RenderManager;
 using GarageGames.Torque.Util;
 using GarageGames.Torque.SceneGraph;
-using GarageGames.Torque.Particles;
-using GarageGames.Torque.Serialization;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;

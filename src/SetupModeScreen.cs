@@ -9,8 +9,6 @@ using GarageGames.Torque.XNA;
 using GarageGames.Torque.SceneGraph;
 using NsMinigolf;
 using GarageGames.Torque.MathUtil;
-using GarageGames.Torque.ParticleFX;
-using GarageGames.Torque.Timing;
 using GarageGames.Torque.GUI;
 namespace NsMinigolf
 {

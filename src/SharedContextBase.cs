@@ -1,4 +1,3 @@
-using GarageGames.Torque.Net;
 using GarageGames.Torque.Core;
 using Microsoft.Xna.Framework;
 using GarageGames.Torque.XNA;

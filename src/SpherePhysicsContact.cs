@@ -3,7 +3,6 @@ using GarageGames;
 using GarageGames.Torque.Core;
 using GarageGames.Torque.GameUtil;
 using GarageGames.Torque.MathUtil;
-using GarageGames.Torque.PhysicsAbstraction;
 using GarageGames.Torque.Util;
 using GarageGames.Torque.XNA;
 using Microsoft.Xna.Framework;

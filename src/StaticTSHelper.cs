@@ -5,15 +5,12 @@ using GarageGames.Torque.RenderManager;
 using GarageGames.Torque.T3D;
 using Microsoft.Xna.Framework;
 using GarageGames.Torque.Platform;
-using GarageGames.Torque.Resource;
 using GarageGames.Torque.MathUtil;
 using GarageGames.Torque.Util;
 using GarageGames.Torque.T2D;
-using GarageGames.Torque.X2D;
 using GarageGames.Torque.XNA;
 using GarageGames.Torque.GameUtil;
 using GarageGames.Torque.Sim;
-using GarageGames.Torque.SFX;
 using GarageGames.Torque.Materials;
 
 namespace NsMinigolf

@@ -1,9 +1,7 @@
 using Microsoft.Xna.Framework;
 using GarageGames.Torque.T3D;
-using GarageGames.Torque.Interior;
 using GarageGames.Torque.XNA;
 using GarageGames.Torque.Core;
-using GarageGames.Torque.Game;
 using GarageGames.Torque.Sim;
 using Microsoft.Xna.Framework.Graphics;
 

@@ -10,7 +10,6 @@ using Microsoft.Xna.Framework;
 using Quat = Microsoft.Xna.Framework.Quaternion;
 using Vec3 = Microsoft.Xna.Framework.Vector3;
 using Vec4 = Microsoft.Xna.Framework.Vector4;
-using Mat3x3 = Microsoft.Xna.Framework.Matrix;
 
 namespace NsMinigolf
 {
@@ -74,7 +73,7 @@ namespace NsMinigolf
         protected float _currentYaw;
         protected float _pitchProgress;
         protected float _currentPitch;
-        protected Mat3x3 _currentMatrix;
+        protected Matrix _currentMatrix;
 
         public override void ProcessTick(Move m, float deltaTime)
         {
@@ -89,7 +88,7 @@ namespace NsMinigolf
             // model's +Y forward axis.
             Quat yaw = Quat.CreateFromAxisAngle(new Vec3(0, 0, 1), -(_currentYaw + 90) * MathHelper.Pi / 180);
             Quat rotate = Quat.Concatenate(pitch, yaw);
-            _currentMatrix = Mat3x3.CreateFromQuaternion(rotate);
+            _currentMatrix = Matrix.CreateFromQuaternion(rotate);
             // Assumes the cone was built in _OnRegister; ticks are added only after that succeeds.
             _effectCone.Components.FindComponent<T3DSceneComponent>().Rotation = rotate;
         }

@@ -452,7 +452,7 @@ namespace NsMinigolf
 
 		public void ProcessContact(ref SpherePhysicsContact contact)
 		{
-			// Only the first surface-changing powers (enum values up to 4) alter the contact;
+			// Only the first surface-changing powers (up to NoBounce) alter the contact;
 			// every other power leaves the surface untouched.
 			if ( !_active || _superPower > SuperPower.NoBounce)
 				return;

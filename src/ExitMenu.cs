@@ -18,9 +18,6 @@ namespace NsMinigolf
 			_fromMainMenu = fromMainMenu;
 			_autoFocus = true;
 
-			GUIStyle defaultStyle = new GUIStyle();
-			defaultStyle.Focusable = false;
-
 			GUIBitmapStyle bitmapStyle = new GUIBitmapStyle();
 			bitmapStyle.SizeToBitmap = true;
 

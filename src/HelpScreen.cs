@@ -181,9 +181,6 @@ namespace NsMinigolf
             _autoFocus = true;
 
             // Fonts / Styles
-            GUIStyle nofocusStyle = new GUIStyle();
-            nofocusStyle.Focusable = false;
-
             GUIBitmapStyle bitmapStyle = new GUIBitmapStyle();
             bitmapStyle.SizeToBitmap = true;
 

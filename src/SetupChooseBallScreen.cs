@@ -56,11 +56,6 @@ namespace NsMinigolf
             titleStyle.Alignment = TextAlignment.JustifyCenter;
             titleStyle.SizeToText = false;
             
-            GUITextStyle itStyle = new GUITextStyle();
-            itStyle.FontType = "data\\fonts\\Joint by Pizzadude 24";
-            itStyle.TextColor[CustomColor.ColorBase] = new Color(59, 55, 12);
-            itStyle.SizeToText = false;
-            
             GUIMLTextStyle mlStyle = new GUIMLTextStyle();
             mlStyle.FontType = "data\\fonts\\Arial Bold 16";
             mlStyle.TextColor[CustomColor.ColorBase] = new Color(59, 55, 12);

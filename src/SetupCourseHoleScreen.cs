@@ -35,12 +35,6 @@ namespace NsMinigolf
 			holeInfoStyle2.SizeToText = false;
 			holeInfoStyle2.Alignment = TextAlignment.JustifyRight;
 
-			GUITextStyle settingStyle = new GUITextStyle();
-			settingStyle.FontType = "data\\fonts\\Tahoma Bold 22";
-			settingStyle.TextColor[CustomColor.ColorBase] = new Color(208, 183, 74);
-			settingStyle.SizeToText = false;
-			settingStyle.Alignment = TextAlignment.JustifyCenter;
-
 			GUIButtonStyle buttonStyleHeader = new GUIButtonStyle();
 			buttonStyleHeader.FontType = "data\\fonts\\Engravers MT 18";
 			buttonStyleHeader.TextColor[CustomColor.ColorBase] = new Color(255, 250, 200);

@@ -66,16 +66,12 @@ namespace NsMinigolf
             // Styles
             GUIStyle emptyStyle = new GUIStyle() { Focusable = false };
             GUIBitmapStyle bitmapStyle = new GUIBitmapStyle() { SizeToBitmap = false };
-            GUITextStyle guiTip = new GUITextStyle() { FontType = "data\\fonts\\Tahoma Bold 16", SizeToText = false };
-            guiTip.TextColor[CustomColor.ColorBase] = new Color(206, 211, 111);
             GUITextStyle guiMenu2 = new GUITextStyle() { FontType = "data\\fonts\\Tahoma Bold 24", SizeToText = false };
             guiMenu2.TextColor[CustomColor.ColorBase] = new Color(206, 211, 111);
             GUITextStyle guiMenu3 = new GUITextStyle() { FontType = "data\\fonts\\Tahoma Bold 24", SizeToText = false };
             guiMenu3.TextColor[CustomColor.ColorBase] = new Color(224, 192, 0);
             GUITextStyle guiMenu4 = new GUITextStyle() { FontType = "data\\fonts\\Tahoma Bold 24", Alignment = TextAlignment.JustifyCenter, SizeToText = false };
             guiMenu4.TextColor[CustomColor.ColorBase] = new Color(224, 192, 0);
-            GUITextStyle guiMenu4Small = new GUITextStyle() { FontType = "data\\fonts\\Tahoma Bold 24", Alignment = TextAlignment.JustifyRight, SizeToText = false };
-            guiMenu4Small.TextColor[CustomColor.ColorBase] = new Color(0, 0, 0);
             GUITextStyle guiMenu1 = new GUITextStyle() { FontType = "data\\fonts\\Tahoma Bold 28", SizeToText = false };
             guiMenu1.TextColor[CustomColor.ColorBase] = new Color(224, 192, 0);
             GUITextStyle guiBottomMenuYellow = new GUITextStyle() { FontType = "data\\fonts\\Joint by Pizzadude 28", Alignment = TextAlignment.JustifyRight, SizeToText = false };

@@ -38,8 +38,6 @@ namespace NsMinigolf
             : base()
         {
             _autoFocus = true;
-            GUIStyle guiNoFocusStyle = new GUIStyle();
-            guiNoFocusStyle.Focusable = false;
             GUIBitmapStyle guiBitmapStyle = new GUIBitmapStyle();
             guiBitmapStyle.SizeToBitmap = true;
             GUITextStyle guiTitleTextStyle = new GUITextStyle();

@@ -9,7 +9,7 @@ using Microsoft.Xna.Framework;
 namespace NsMinigolf
 {
     /// <summary>
-    /// Race mode: the score is the whole seconds since the first putt, not a stroke count, and the
+    /// Race mode: the score is the milliseconds since the first putt, not a stroke count, and the
     /// hole ends when that time reaches sMaxTime.
     /// </summary>
     public class RaceGameManager : GameManager
@@ -41,8 +41,8 @@ namespace NsMinigolf
         }
         
         /// <summary>
-        /// Here _playerScore holds elapsed seconds, so relativeStrokes is seconds over or under
-        /// par, not strokes.
+        /// Here _playerScore holds elapsed milliseconds, so relativeStrokes is milliseconds over or
+        /// under par, not strokes.
         /// </summary>
         protected override void _CalculateEnterCupInformation(out EnterCupEnum enterCupStatus, out string enterCupText)
         {
@@ -140,7 +140,7 @@ namespace NsMinigolf
         
         protected void _UpdateRace()
         {
-            // Casting truncates to whole seconds, so the shown score changes once per second.
+            // Casting truncates to whole milliseconds of the engine's clock.
             _playerScore[_currentBall] = (int)(Game.Instance.Engine.TorqueTime - _beginRaceTime);
             _gameplayScreen.SetPlayerScore(_currentBall, _playerScore[_currentBall]);
             BallModeComponent ballModeComponent = GetCurrentBall().Components.FindComponent<BallModeComponent>();

@@ -28,7 +28,7 @@ namespace NsMinigolf
         protected Vector2 _distortSize = new Vector2(1,1);
         protected Vector2 _distortMag = new Vector2();
 
-        protected EffectParameter _worldViewParameter;
+        protected EffectParameter _worldViewProjParameter;
         protected EffectParameter _baseTextureParameter;
 
         protected EffectParameter _lightDirParameter;
@@ -122,7 +122,7 @@ namespace NsMinigolf
             // Combined world, object, view and projection matrix, passed under the parameter name
             // "view_proj_matrix".
             Matrix worldViewProj = srs.World.Top * renderInstance.ObjectTransform * srs.View * srs.Projection;
-            EffectManager.SetParameter(_worldViewParameter, worldViewProj);
+            EffectManager.SetParameter(_worldViewProjParameter, worldViewProj);
 
             // The inverse moves the light direction into object space, so the shader can compare
             // it with object-space normals.
@@ -175,7 +175,7 @@ namespace NsMinigolf
         {
             base._LoadParameters();
 
-            _worldViewParameter = EffectManager.GetParameter(Effect, "view_proj_matrix");
+            _worldViewProjParameter = EffectManager.GetParameter(Effect, "view_proj_matrix");
 
             _baseTextureParameter = EffectManager.GetParameter(Effect, "baseTexture");
 
@@ -198,7 +198,7 @@ namespace NsMinigolf
         {
             base._ClearParameters();
 
-            _worldViewParameter = null;
+            _worldViewProjParameter = null;
             _baseTextureParameter = null;
             _lightDirParameter = null;
             _ambientParameter = null;

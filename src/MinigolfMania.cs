@@ -24,7 +24,7 @@ namespace NsMinigolf
 	{
 		protected string _baseTexName;
 
-		protected EffectParameter _worldViewParameter;
+		protected EffectParameter _worldViewProjParameter;
 		protected EffectParameter _baseTextureParameter;
 		protected EffectParameter _tintMultiplyParameter;
 		protected EffectParameter _tintAddParameter;
@@ -89,11 +89,11 @@ namespace NsMinigolf
 		{
 		    base._SetupObjectParameters(renderInstance, srs);
 
-		    // Despite the field name, this is the full world-view-projection product, bound to the
+		    // This is the full world-view-projection product, bound to the
 		    // shader's view_proj_matrix; XNA row-vector order means world first, projection last.
 		    Matrix worldViewProj = srs.World.Top * renderInstance.ObjectTransform * srs.View * srs.Projection;
 
-		    EffectManager.SetParameter(_worldViewParameter, worldViewProj);
+		    EffectManager.SetParameter(_worldViewProjParameter, worldViewProj);
 		    // Throws if no texture filename was ever set, since the texture resource is only
 		    // assigned in _SetTexture.
 		    EffectManager.SetParameter(_baseTextureParameter, _baseTexture.Instance);
@@ -107,7 +107,7 @@ namespace NsMinigolf
 		    base._LoadParameters();
 
 		    // Load the effect parameters to set
-		    _worldViewParameter = EffectManager.GetParameter(Effect, "view_proj_matrix");
+		    _worldViewProjParameter = EffectManager.GetParameter(Effect, "view_proj_matrix");
 		    _baseTextureParameter = EffectManager.GetParameter(Effect, "baseTexture");
 		    _tintAddParameter = EffectManager.GetParameter(Effect, "tint_add");
 		    _tintMultiplyParameter = EffectManager.GetParameter(Effect, "tint_multiply");
@@ -120,7 +120,7 @@ namespace NsMinigolf
 
 		    // Dropped together with the effect so the next load fetches fresh handles rather than
 		    // ones bound to a released effect.
-		    _worldViewParameter = null;
+		    _worldViewProjParameter = null;
 		    _baseTextureParameter = null;
 		    _tintAddParameter = null;
 		    _tintMultiplyParameter = null;

@@ -12,7 +12,7 @@ namespace NsMinigolf
     /// </summary>
     public class MonochromeMaterial : LightingMaterial
     {
-        protected EffectParameter _worldViewParameter;
+        protected EffectParameter _worldViewProjParameter;
         protected EffectParameter _textureParameter;
 
         public MonochromeMaterial()
@@ -30,12 +30,12 @@ namespace NsMinigolf
         {
             base._SetupObjectParameters(renderInstance, srs);
 
-            // Despite the field name, this is the full world-view-projection matrix, built by
+            // This is the full world-view-projection matrix, built by
             // multiplying in row-vector order: world stack, then object, then view, then
             // projection.
             Matrix worldViewProj = srs.World.Top * renderInstance.ObjectTransform * srs.View * srs.Projection;
 
-            EffectManager.SetParameter(_worldViewParameter, worldViewProj);
+            EffectManager.SetParameter(_worldViewProjParameter, worldViewProj);
             EffectManager.SetParameter(_textureParameter, Texture.Instance);
         }
 
@@ -45,7 +45,7 @@ namespace NsMinigolf
 
             // Names must match the parameters in the Monochrome effect. They are cleared in
             // _ClearParameters, so they get loaded again whenever the effect is reloaded.
-            _worldViewParameter = EffectManager.GetParameter(Effect, "worldViewProjection");
+            _worldViewProjParameter = EffectManager.GetParameter(Effect, "worldViewProjection");
             _textureParameter = EffectManager.GetParameter(Effect, "baseTexture");
         }
 
@@ -53,7 +53,7 @@ namespace NsMinigolf
         {
             base._ClearParameters();
 
-            _worldViewParameter = null;
+            _worldViewProjParameter = null;
             _textureParameter = null;
         }
     }

@@ -208,7 +208,7 @@ namespace NsMinigolf {
             // The world transform stack is combined with the object transform, so nested scene
             // transforms are included.
             Matrix objMatrix = srs.World.Top * renderInstance.ObjectTransform * srs.View * srs.Projection;
-            EffectManager.SetParameter(_worldViewParameter, objMatrix);
+            EffectManager.SetParameter(_worldViewProjParameter, objMatrix);
 
 
             // Convert the camera position to object space
@@ -273,7 +273,7 @@ namespace NsMinigolf {
             base._LoadParameters();
 
             _worldMatrixParameter = EffectManager.GetParameter(Effect, "world_matrix");
-            _worldViewParameter = EffectManager.GetParameter(Effect, "view_proj_matrix");
+            _worldViewProjParameter = EffectManager.GetParameter(Effect, "view_proj_matrix");
             _viewPositionParameter = EffectManager.GetParameter(Effect, "view_position");
 
             _baseTextureParameter = EffectManager.GetParameter(Effect, "baseTexture");
@@ -298,7 +298,7 @@ namespace NsMinigolf {
             base._ClearParameters();
 
             _worldMatrixParameter = null;
-            _worldViewParameter = null;
+            _worldViewProjParameter = null;
             _viewPositionParameter = null;
 
             _baseTextureParameter = null;
@@ -322,7 +322,7 @@ namespace NsMinigolf {
         }
 
         protected EffectParameter _worldMatrixParameter;
-        protected EffectParameter _worldViewParameter;
+        protected EffectParameter _worldViewProjParameter;
         protected EffectParameter _viewPositionParameter;
 
         protected EffectParameter _baseTextureParameter;
